@@ -1,0 +1,639 @@
+/*
+ * A rectangle stored as an anchor corner, a unit direction, a width and a height. Corners B, C and
+ * D are derived from these each time they are read. Scale, Inflate, Shift, Transform and Intersect
+ * change the fields in place. Because the type is a struct, operator *, Shifted and RelativeTo
+ * work on copies and leave the caller's value alone. Containment and overlap tests project points
+ * onto the rectangle's own axes. XGeneralRect adds the same tests to plain Rect values.
+ */
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Windows;
+using System.Windows.Media;
+using TordaNex.Utilities.Common.Math;
+using TordaNex.Utilities.Serialization.Binary;
+
+namespace TordaNex.Utilities.Common.Geometry
+{ 
+  /// <summary>
+  /// Rectangle that can be rotated arbitrary angle.
+  /// </summary>
+  [Serializable]
+  public struct RotatedRect : IEquatable<RotatedRect>
+  {
+    #region contruction
+    /// <summary>
+    /// From a Rect, A is TopLeft and the direction is (1,0). The perpendicular (0,1) then points
+    /// down, so D is BottomLeft and C is BottomRight.
+    /// </summary>
+    public RotatedRect(Rect rect)
+    {
+      m_anchor = rect.TopLeft;
+      m_orientNorm = rect.TopRight - rect.TopLeft;
+      m_width = m_orientNorm.Length;
+      m_orientNorm.Normalize();
+      m_height = rect.Height;
+    }
+
+    /// <summary>
+    /// A and B fix the top edge; the height extends along the perpendicular of A→B.
+    /// </summary>
+    public RotatedRect(Point a, Point b, double height)
+    {
+      m_anchor = a;
+      m_orientNorm = b - a;
+      m_width = m_orientNorm.Length;
+      m_orientNorm.Normalize();
+      m_height = height;
+    }
+
+    public static implicit operator RotatedRect(Rect r)
+    {
+      return new RotatedRect(r);
+    }
+
+    #endregion
+
+    /// <summary>
+    /// Zero is treated as positive so that a zero width or height can later grow to a positive
+    /// size.
+    /// </summary>
+    private static int SafeSign(double v)
+    {
+      if (v != 0)
+        return System.Math.Sign(v);
+      return 1;
+    }
+
+    public double Width
+    {
+      get { return m_width; }
+      set 
+      {
+        if (value < 0)
+          throw new ArgumentOutOfRangeException("value");
+        // The old sign is kept: if m_width is -1, setting 5 stores -5, so an empty rectangle stays
+        // empty.
+        m_width = value * SafeSign(m_width); 
+      }
+    }
+
+    public double Height
+    {
+      // The stored height may be negative, but the getter always reports its magnitude.
+      get { return System.Math.Abs(m_height); }
+      set 
+      {
+        if (value < 0)
+          throw new ArgumentOutOfRangeException("value");
+        m_height = value * SafeSign(m_height);
+      }
+    }
+
+    public static readonly RotatedRect Empty = new RotatedRect(Rect.Empty);
+
+    #region private fields
+
+    [Ser(1)]
+    private Point m_anchor;
+
+    /// <summary>
+    /// Unit vector from A to B. Every corner, the angle and the axis tests are derived from it.
+    /// </summary>
+    [Ser(2)]
+    private Vector m_orientNorm;
+
+    [Ser(3)]
+    private double m_height;
+
+    /// <summary>
+    /// A negative width is what IsEmpty checks.
+    /// </summary>
+    [Ser(4)]
+    private double m_width;
+
+    #endregion private fields
+
+    #region property
+
+    public Vector OrientPerpNormalized
+    {
+      // The direction rotated by 90°: (x,y) becomes (-y,x), so (1,0) becomes (0,1).
+      get { return new Vector(-m_orientNorm.Y, m_orientNorm.X); }
+    }
+
+    public Vector OrientNormalized
+    {
+      get { return m_orientNorm; }
+    }
+
+    public Vector Orient
+    {
+      get { return OrientNormalized * m_width; }
+    }
+
+    public Vector OrientPerp
+    {
+      get { return OrientPerpNormalized * m_height; }
+    }
+
+    public Point A
+    {
+      get { return m_anchor; }
+    }
+
+    public Point B
+    {
+      get { return m_anchor + Orient; }
+    }
+
+    public Point C
+    {
+      // C is reached by adding both edge vectors to A, which makes it the corner opposite A.
+      get { return m_anchor + Orient + OrientPerp; }
+    }
+
+    public Point D
+    {
+      get { return m_anchor + OrientPerp; }
+    }
+
+    public double RotationAngleDegree
+    {
+      // The direction's Atan2 angle converted to degrees; it is 0 for a rectangle built from a
+      // Rect.
+      get { return Math.XMath.RadToDeg(System.Math.Atan2(m_orientNorm.Y, m_orientNorm.X)); }
+    }
+
+    public Rect Bounds
+    {
+      get
+      {
+        if (IsEmpty)
+          return Rect.Empty;
+        return XRect.GetBoundingBox(A, new[] { B, C, D });
+      }
+    }
+
+    public bool IsEmpty
+    {
+      get { return m_width < 0; }
+    }
+
+    #endregion property
+
+    #region operator +-*
+
+    /// <summary>
+    /// The struct arrives by value, so only the returned copy is scaled.
+    /// </summary>
+    public static RotatedRect operator *(RotatedRect rect, double x)
+    {
+      rect.Scale(x, x);
+      return rect;
+    }
+
+    public static RotatedRect operator *(double x, RotatedRect rect)
+    {
+      rect.Scale(x, x);
+      return rect;
+    }
+
+    #endregion operator +-*
+
+
+    #region methods and funcs, scaling
+
+    /// <summary>
+    /// Anchor coordinates are scaled as points, lengths by the magnitudes, and a negative factor
+    /// flips that component of the direction. Example: Scale(2,-1) on anchor (3,4) with direction
+    /// (1,0) gives anchor (6,-4), width doubled and direction (1,-0).
+    /// </summary>
+    public void Scale(double scaleX, double scaleY)
+    {
+      if (IsEmpty)
+        return;
+
+      m_anchor.X *= scaleX;
+      m_anchor.Y *= scaleY;
+      m_width *= System.Math.Abs(scaleX);
+      m_height *= System.Math.Abs(scaleY);
+      m_orientNorm.X *= System.Math.Sign(scaleX);
+      m_orientNorm.Y *= System.Math.Sign(scaleY);
+    }
+
+    #endregion methods and funcs, scaling
+
+    #region contains
+
+    public bool Contains(Point p)
+    {
+      if (IsEmpty)
+        return false;
+
+      // Line-Plane intersection, approximating our plane (rectangle) with linage with normal vector perpendicular to
+      // rectangle plane
+      Vector nS = p - Center;
+      return System.Math.Abs(OrientNormalized * nS) <= System.Math.Abs(m_width / 2) &&
+             System.Math.Abs(OrientPerpNormalized * nS) <= System.Math.Abs(m_height / 2);
+    }
+
+    /// <summary>
+    /// X is contained inside of this Rect when X's coordinates are
+    /// all contained within this Rect, including the edges.
+    /// </summary>
+    public bool Contains(RotatedRect r)
+    {
+      // Because the tested area is convex, having all four corners of r inside means all of r is
+      // inside.
+      return !IsEmpty && !r.IsEmpty && Contains(r.A) && Contains(r.B) && Contains(r.C) && Contains(r.D);
+    }
+
+    public bool Contains(Rect r)
+    {
+      return !IsEmpty && !r.IsEmpty && Contains(r.TopLeft) && Contains(r.TopRight) && Contains(r.BottomLeft) && Contains(r.BottomRight);
+    }
+    #endregion contains
+
+    #region Intersects
+    public bool IntersectsWith(RotatedRect r)
+    {
+      if (IsEmpty || r.IsEmpty)
+        return false;
+
+      // Overlap is reported when any corner of either rectangle lies inside the other.
+      return Contains( r.A ) || Contains( r.B ) || Contains( r.C ) || Contains( r.D ) ||
+          r.Contains(A) || r.Contains(B) || r.Contains(C) || r.Contains(D);
+    }
+
+    public bool IntersectsWith(Rect r)
+    {
+      if (IsEmpty || r.IsEmpty)
+        return false;
+
+      return Contains(r.TopLeft) || Contains(r.TopRight) || Contains(r.BottomLeft) || Contains(r.BottomRight) ||
+          r.Contains(A) || r.Contains(B) || r.Contains(C) || r.Contains(D);
+    }
+
+    /// <summary>
+    /// Clips this rectangle to the area that is inside of both
+    /// this rectangle and R.
+    /// </summary>
+    public void Intersect(Rect r)
+    {
+      // Empty or zero-sized rectangles on either side leave this rectangle unchanged.
+      if (IsEmpty || r.IsEmpty || r.Width == 0 || r.Height == 0 || Width == 0 || Height == 0)
+        return;
+
+      // line-line intersection, for both rectangle represent lines
+      var rectSegToClip = new List<List<Point>>();
+      var rectSeg = new List<List<Point>>();
+      rectSeg.Add(new List<Point>() { A, B });
+      rectSeg.Add(new List<Point>() { B, C });
+      rectSeg.Add(new List<Point>() { C, D });
+      rectSeg.Add(new List<Point>() { D, A });
+
+      // This is a second copy of the edges. Its endpoints get replaced by crossing points, while
+      // rectSeg keeps the original corners for comparison.
+      var clipedRectSeg = new List<List<Point>>();
+      clipedRectSeg.Add(new List<Point>() { A, B });
+      clipedRectSeg.Add(new List<Point>() { B, C });
+      clipedRectSeg.Add(new List<Point>() { C, D });
+      clipedRectSeg.Add(new List<Point>() { D, A });
+
+      rectSegToClip.Add(new List<Point>() { r.TopLeft, r.TopRight });
+      rectSegToClip.Add(new List<Point>() { r.TopRight, r.BottomRight });
+      rectSegToClip.Add(new List<Point>() { r.BottomRight, r.BottomLeft });
+      rectSegToClip.Add(new List<Point>() { r.BottomLeft, r.TopLeft });
+
+      // correct anchor and width, first line
+      for (var i = 0; i < rectSeg.Count; i++)
+      {
+        for (var j = 0; j < rectSegToClip.Count; j++)
+        {
+          Point intersectPoint;
+          bool linesIntersect;
+          var intersect = MathGeomHelper.LineLineIntersection(rectSeg[i][0], rectSeg[i][1], rectSegToClip[j][0], rectSegToClip[j][1], out intersectPoint, out linesIntersect);
+          // Where an edge crosses an edge of r, the endpoint lying outside r moves to the crossing
+          // point. The start is checked first and the end only if the start is inside.
+          if (intersect == true && linesIntersect)
+          {
+            if (!r.Contains(rectSeg[i][0]))
+            {
+              clipedRectSeg[i][0] = intersectPoint;
+            }
+            else if (!r.Contains(rectSeg[i][1]))
+            {
+              clipedRectSeg[i][1] = intersectPoint;
+            }
+          }
+        }
+      }
+
+      
+      // Each corner has two clipped candidates, one from each edge that meets there. The one
+      // nearest the original corner is kept, but only if it has moved.
+      var possiblePointA = SelectPointWithLowestNonZeroDistanceToReferencePoint(new List<Point> { clipedRectSeg[0][0], clipedRectSeg[3][1] }, rectSeg[0][0]); // A
+      var possiblePointB = SelectPointWithLowestNonZeroDistanceToReferencePoint(new List<Point> { clipedRectSeg[0][1], clipedRectSeg[1][0] }, rectSeg[0][1]); // B
+      var possiblePointC = SelectPointWithLowestNonZeroDistanceToReferencePoint(new List<Point> { clipedRectSeg[1][1], clipedRectSeg[2][0] }, rectSeg[1][1]); // C
+      var possiblePointD = SelectPointWithLowestNonZeroDistanceToReferencePoint(new List<Point> { clipedRectSeg[2][1], clipedRectSeg[3][0] }, rectSeg[2][1]); // D
+
+      var aClipVector = possiblePointA - rectSeg[0][0];
+      var bClipVector = possiblePointB - rectSeg[0][1];
+      var cClipVector = possiblePointC - rectSeg[1][1];
+      var dClipVector = possiblePointD - rectSeg[2][1];
+
+      // Each corner's clip vector is reduced to its component along the matching axis. A, B and D
+      // are then moved by those along-axis and across-axis shifts.
+      var longestOrientedVector = GetLongestOrientedVector(aClipVector, bClipVector, OrientNormalized);
+      var longestOrientedPerpVector = GetLongestOrientedVector(bClipVector, cClipVector, OrientPerpNormalized);
+      var longestOrientedVector2 = GetLongestOrientedVector(cClipVector, dClipVector, OrientNormalized);
+      var longestOrientedPerpVector2 = GetLongestOrientedVector(dClipVector, aClipVector, OrientPerpNormalized);
+
+      m_anchor = possiblePointA = rectSeg[0][0] + longestOrientedVector + longestOrientedPerpVector2;
+      possiblePointB = rectSeg[0][1] + longestOrientedVector + longestOrientedPerpVector;
+      possiblePointD = rectSeg[2][1] + longestOrientedVector2 + longestOrientedPerpVector2;
+
+      // Width and height are rebuilt as positive distances from the new anchor, and the direction
+      // is kept.
+      m_width = (m_anchor - possiblePointB).Length;
+      m_height = (possiblePointD - m_anchor).Length;
+    }
+
+    /// <summary>
+    /// Weights each vector's components by the axis components and takes absolute values. It
+    /// returns b when b's weighted X and Y agree to 5 decimals and a's weighted length is smaller.
+    /// Otherwise it returns a when a's weighted X and Y agree and a's length is not smaller. In any
+    /// other case it returns the zero vector.
+    /// </summary>
+    private Vector GetLongestOrientedVector(Vector aVec, Vector bVec, Vector orientationNormalized)
+    {
+      var aBasisVec = new Vector(System.Math.Abs(aVec.X * orientationNormalized.X), System.Math.Abs(aVec.Y * orientationNormalized.Y));
+      var bBasisVec = new Vector(System.Math.Abs(bVec.X * orientationNormalized.X), System.Math.Abs(bVec.Y * orientationNormalized.Y));
+
+      if (System.Math.Abs(System.Math.Round(bBasisVec.X - bBasisVec.Y, 5)) < double.Epsilon && aBasisVec.LengthSquared < bBasisVec.LengthSquared)
+        return bVec;
+      else if (System.Math.Abs(System.Math.Round(aBasisVec.X - aBasisVec.Y, 5)) < double.Epsilon && aBasisVec.LengthSquared >= bBasisVec.LengthSquared)
+        return aVec;
+
+      return new Vector();
+    }
+
+    /// <summary>
+    /// Zero distances are skipped, so a point that has not moved is never preferred. If every
+    /// distance is zero, index 0 is returned.
+    /// </summary>
+    private Point SelectPointWithLowestNonZeroDistanceToReferencePoint(List<Point> points, Point referencePoint)
+    {
+      var lowestDistance = double.MaxValue;
+      var selectedPointIndex = 0;
+      for (var i = 0; i < points.Count; i++)
+      {
+        var distance = (points[i] - referencePoint).Length;
+        if (distance != 0 && distance < lowestDistance)
+        {
+          lowestDistance = distance;
+          selectedPointIndex = i;
+        }
+      }
+      return points[selectedPointIndex];
+    }
+
+    #endregion Intersects
+
+    #region inflate
+    public void Inflate(double x)
+    {
+      Inflate(x, x);
+    }
+
+    /// <summary>
+    /// Grows symmetrically about the centre: the anchor steps back by x along the direction and
+    /// width gains 2x. Example: width 10 and Inflate(2) give width 14. Negative values shrink the
+    /// rectangle.
+    /// </summary>
+    public void Inflate(double x, double y)
+    {
+      if (IsEmpty)
+        return;
+
+      if (x != 0)
+      {
+        m_anchor -= OrientNormalized * x;
+        m_width += 2 * x;     
+      }
+
+      if (y != 0)
+      {
+        m_anchor -= OrientPerpNormalized * y;
+        m_height += 2 * y;
+      }
+    }
+
+    /// <summary>
+    /// Only the top and left amounts move the anchor. Each axis grows by the sum of its two sides.
+    /// </summary>
+    public void Inflate(double left, double top, double right, double bottom)
+    {
+      if (IsEmpty)
+        return;
+
+      if (top != 0)
+        m_anchor -= OrientPerpNormalized * top;
+      m_height += top + bottom;
+
+      if (left != 0)
+        m_anchor -= OrientNormalized * left;
+      m_width += left + right;
+    }
+
+    #endregion Inflate
+
+    #region transformation
+
+    /// <summary>
+    /// The centre is the midpoint of the diagonal from A to C.
+    /// </summary>
+    public Point Center
+    {
+      get
+      {
+        var a = A;
+        var c = C;
+        return new Point((a.X + c.X) / 2, (a.Y + c.Y) / 2);
+      }
+      set
+      {
+        // Moves the anchor by the change in centre, so size and direction are kept.
+        m_anchor += value - Center;
+      }
+    }
+
+    /// <summary>
+    /// An empty rectangle is not moved.
+    /// </summary>
+    public void Shift(double xOff, double yOff)
+    {
+      if (IsEmpty)
+        return;
+
+      m_anchor.X += xOff;
+      m_anchor.Y += yOff;
+    }
+
+    public void Shift(Vector offset)
+    {
+      Shift(offset.X, offset.Y);
+    }
+
+    public void Transform(Transform t)
+    {
+      if (t != null)
+        Transform(t.Value);
+    }
+
+    /// <summary>
+    /// Maps A, B and D through the matrix. The result is always a rectangle: D is rebuilt along the
+    /// perpendicular of the new A→B direction, and only the length from A to the mapped D becomes
+    /// the height.
+    /// </summary>
+    public void Transform(Matrix m)
+    {
+      if (IsEmpty || m.IsIdentity)
+        return;
+
+      var newRightCorner = m.Transform(B);
+      var newDownCorner = m.Transform(D);
+      m_anchor = m.Transform(m_anchor);
+      m_orientNorm = (newRightCorner - m_anchor);
+      m_width = m_orientNorm.Length;
+      m_orientNorm.Normalize();
+      m_height = (newDownCorner - m_anchor).Length;
+    }
+
+    /// <summary>
+    /// Shifts a copy of this struct and returns it, so the original keeps its position.
+    /// </summary>
+    public RotatedRect Shifted(double xOff, double yOff)
+    {
+      RotatedRect rr = this;
+      rr.Shift(xOff, yOff);
+      return rr;
+    }
+
+    public RotatedRect Shifted(Vector offset)
+    {
+      return Shifted(offset.X, offset.Y);
+    }
+
+    /// <summary>
+    /// Shifts by -p, so p becomes the origin of the returned copy.
+    /// </summary>
+    public RotatedRect RelativeTo(Point p)
+    {
+      return Shifted(-p.X, -p.Y);
+    }
+
+    #endregion transformation
+
+    #region APIs
+
+    /// <summary>
+    /// Indicates whether or not this instance is
+    /// equal to a specified rectangle.
+    /// </summary>
+    public bool Equals(RotatedRect other)
+    {
+      // Exact comparison of all four stored fields. Rectangles that cover the same area but use a
+      // different anchor or orientation are not equal.
+      return other.m_anchor.Equals(m_anchor) &&
+             other.m_orientNorm.Equals(m_orientNorm) &&
+             other.m_height.Equals(m_height) &&
+             other.m_width.Equals(m_width);
+    }
+
+    /// <summary>
+    /// Converts the corners of this
+    /// Rectangle to a System.String.
+    /// </summary>
+    public override string ToString()
+    {
+      // "Empty" is printed only when all fields equal those of Empty; otherwise the four corners
+      // are formatted with the invariant culture.
+      if (RotatedRect.Empty.Equals(this))
+        return "Empty";
+      else
+        return string.Format(System.Globalization.CultureInfo.InvariantCulture, "[A={0}, B={1}, C={2}, D={3}]", A, B, C, D);
+    }
+
+    public static bool Equals(RotatedRect rect1, RotatedRect rect2)
+    {
+      return rect1.Equals(rect2);
+    }
+
+    public static bool operator ==(RotatedRect x, RotatedRect y)
+    {
+      return x.Equals(y);
+    }
+
+    public static bool operator !=(RotatedRect x, RotatedRect y)
+    {
+      return !(x == y);
+    }
+
+    /// <summary>
+    /// Only an exact RotatedRect matches; other types and null give false.
+    /// </summary>
+    public override bool Equals(object obj)
+    {
+      if (obj == null) return false;
+      if (obj.GetType() != typeof(RotatedRect)) return false;
+      return Equals((RotatedRect)obj);
+    }
+
+    public override int GetHashCode()
+    {
+      // Combines the same four fields that Equals compares, so equal values give equal hashes;
+      // unchecked lets the multiply wrap around.
+      unchecked
+      {
+        var result = 0;
+        result = (result * 397) ^ m_anchor.GetHashCode();
+        result = (result * 397) ^ m_orientNorm.GetHashCode();
+        result = (result * 397) ^ m_height.GetHashCode();
+        result = (result * 397) ^ m_width.GetHashCode();
+        return result;
+      }
+    }
+
+    public Geometry AsGeometry()
+    {
+      if (IsEmpty)
+        return null;
+
+      // An axis-aligned rectangle at A with the absolute Width and Height, rotated about A by the
+      // stored angle. An empty rectangle gives null.
+      return new RectangleGeometry(new Rect(A, new Size(Width, Height)), 0, 0, new RotateTransform(RotationAngleDegree, this.m_anchor.X, this.m_anchor.Y));
+    }
+
+    #endregion APIs
+
+  }
+
+  public static class XGeneralRect
+  {
+    /// <summary>
+    /// A Rect contains the rotated rectangle when it holds all four of its corners, including
+    /// corners that lie on the edges.
+    /// </summary>
+    public static bool Contains(this Rect r, RotatedRect gr)
+    {
+      return (!r.IsEmpty) && (!gr.IsEmpty) && r.Contains(gr.A) && r.Contains(gr.B) && r.Contains(gr.C) && r.Contains(gr.D);
+    }
+
+    public static bool IntersectsWith(this Rect r, RotatedRect gr)
+    {
+      return gr.IntersectsWith(r);
+    }
+  }
+}
