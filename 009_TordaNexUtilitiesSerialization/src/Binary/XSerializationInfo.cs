@@ -140,6 +140,18 @@ namespace TordaNex.Utilities.Serialization.Binary
       {
          return DeserializeVts(me, context, ref trgObj, fieldValueExtractor, typeof(SerAttribute), typeof(NoSerAttribute));
       }
+
+
+      /// <summary>struct-specific overload: the fields are set on a boxed copy, which is written back to trgObj.</summary>
+      public static FldSerLinks DeserializeVts<T>(
+         this SerializationInfo me, StreamingContext context, ref T trgObj, Func<int, FldSerLinks, object> fieldValueExtractor, Type includeAttrType, Type excludeAttrType)
+         where T : struct
+      {
+         object boxed = trgObj;
+         FldSerLinks fldSerLinks = DeserializeVts(me, context, boxed, fieldValueExtractor, includeAttrType, excludeAttrType);
+         trgObj = (T)boxed;
+         return fldSerLinks;
+      }
       #endregion
 
 
