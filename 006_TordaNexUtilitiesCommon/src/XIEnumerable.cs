@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace TordaNex.Utilities.Common
+namespace TordaNex.Utilities.Common.Collections
 {
   public static class XIEnumerable
   {

@@ -10,6 +10,7 @@ using TordaNex.Utilities.Serialization.Binary;
 
 namespace TordaNex.Utilities.Common.Collections
 {
+  using Math = System.Math;
   public class ItemHandlerEventArgs<T> : EventArgs
   {
     private readonly T m_item;

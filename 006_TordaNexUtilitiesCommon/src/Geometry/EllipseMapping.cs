@@ -15,6 +15,7 @@ using System.Windows.Shapes;
 
 namespace TordaNex.Utilities.Common.Geometry
 {
+  using Geometry = System.Windows.Media.Geometry;
   public class EllipseMapping
   {
     /// <summary>

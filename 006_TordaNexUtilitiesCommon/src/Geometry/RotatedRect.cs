@@ -15,6 +15,7 @@ using TordaNex.Utilities.Serialization.Binary;
 
 namespace TordaNex.Utilities.Common.Geometry
 { 
+  using Geometry = System.Windows.Media.Geometry;
   /// <summary>
   /// Rectangle that can be rotated arbitrary angle.
   /// </summary>

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Media;
 namespace TordaNex.Utilities.Common.Geometry
 {
+  using Math = System.Math;
 	/// <summary>
 	/// Extension helpers for Int32Rect. A rectangle with negative width or height counts as
 	/// invalid, and Invalid is the sentinel most methods return when there is no result.

@@ -5,6 +5,7 @@ using System.Windows.Media.Imaging;
 
 namespace TordaNex.Utilities.Common.Wpf
 {
+  using Geometry = System.Windows.Media.Geometry;
     /// <summary>
     /// Extension class for <see cref="Geometry"/> type.
     /// </summary>

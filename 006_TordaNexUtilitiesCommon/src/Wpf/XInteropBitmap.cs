@@ -244,9 +244,7 @@ namespace TordaNex.Utilities.Common.Wpf
             // Try to get ResourcesUpdated event
             s_resourcesUpdatedEvent = s_mediaContextType.GetEvent("ResourcesUpdated", BindingFlags.Instance | BindingFlags.NonPublic);
             s_resourcesUpdatedHandler = s_mediaContextType.GetNestedType("ResourcesUpdatedHandler", BindingFlags.Instance | BindingFlags.NonPublic);
-            // s_resourcesUpdatedEvent is tested twice, so a missing handler type is not caught
-            // here; it would only fail later in Delegate.CreateDelegate.
-            if (s_mediaContextFromMethod == null || s_resourcesUpdatedEvent == null || s_resourcesUpdatedEvent == null)
+            if (s_mediaContextFromMethod == null || s_resourcesUpdatedEvent == null || s_resourcesUpdatedHandler == null)
                 return false;
 
             return true;
