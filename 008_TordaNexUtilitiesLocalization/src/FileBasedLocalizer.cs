@@ -536,10 +536,10 @@ namespace TordaNex.Utilities.Localization
                 switch (n.Name)
                 {
                     case "Language":
-                        Language = n.Value;
+                        Language = n.InnerText;
                         break;
                     case "FallbackCulture":
-                        FallbackCulture = n.Value;
+                        FallbackCulture = n.InnerText;
                         break;
                     case "LocalizationTableEntry":
                         FileBasedLocalizerElement element;
@@ -606,10 +606,10 @@ namespace TordaNex.Utilities.Localization
                 switch (n.Name)
                 {
                     case "Language":
-                        Language = n.Value;
+                        Language = n.InnerText;
                         break;
                     case "FallbackCulture":
-                        FallbackCulture = n.Value;
+                        FallbackCulture = n.InnerText;
                         break;
                     case "LocalizationTableEntry":
                         var e = (FileBasedLocalizerElement)serializer.Deserialize(new StringReader(n.OuterXml));

@@ -247,7 +247,7 @@ namespace TordaNex.Utilities.Localization
 
         public static string ToUpper(string s)
         {
-            return s?.ToLower(System.Globalization.CultureInfo.CurrentCulture);
+            return s?.ToUpper(System.Globalization.CultureInfo.CurrentCulture);
         }
     }
 }
