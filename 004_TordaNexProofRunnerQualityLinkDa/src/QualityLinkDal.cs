@@ -241,19 +241,19 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
 
             switch ((StatusID)lane.StatusTypeId)
             {
-                case StatusID.Qualified:
+                case StatusID.QUALIFIED:
                     var qLane = lane.QualifiedLane;
                     if (qLane != null)
                     {
-                        return new StatisticData(qLane.NoOfItemsProduced, qLane.NoOfGoodItems, qLane.NoOfBadItems, qLane.NoOfNotInspectedItems, StatusID.Qualified);
+                        return new StatisticData(qLane.NoOfItemsProduced, qLane.NoOfGoodItems, qLane.NoOfBadItems, qLane.NoOfNotInspectedItems, StatusID.QUALIFIED);
                     }
 
                     break;
-                case StatusID.Finished:
+                case StatusID.FINISHED:
                     var fLane = lane.FinishedLane;
                     if (fLane != null)
                     {
-                        return new StatisticData(fLane.NoOfItemsProduced, fLane.NoOfGoodItems, fLane.NoOfBadItems, fLane.NoOfNotInspectedItems, StatusID.Finished);
+                        return new StatisticData(fLane.NoOfItemsProduced, fLane.NoOfGoodItems, fLane.NoOfBadItems, fLane.NoOfNotInspectedItems, StatusID.FINISHED);
                     }
 
                     break;
@@ -485,24 +485,24 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
                     // For Pending or Prepared, the method returns before the second SaveChanges,
                     // so lanes get no stage records. Since the state is the same for every lane,
                     // this happens on the first lane.
-                    case StatusID.Pending:
-                    case StatusID.Prepared:
+                    case StatusID.REGISTERED:
+                    case StatusID.STARTED:
                         return true;
-                    case StatusID.Printed:
+                    case StatusID.PRINTED:
                         createPrintedLane(lane, lanes[stateIndex].Item2);
                         break;
-                    case StatusID.Qualified:
+                    case StatusID.QUALIFIED:
                         createPrintedLane(lane, lanes[stateIndex].Item2);
                         createQualifiedLane(lane, lanes[stateIndex].Item2);
                         break;
                     // Finished gets all three stage records, each filled with the same counts.
-                    case StatusID.Finished:
+                    case StatusID.FINISHED:
                         createPrintedLane(lane, lanes[stateIndex].Item2);
                         createQualifiedLane(lane, lanes[stateIndex].Item2);
                         createFinishedLane(lane, lanes[stateIndex].Item2);
                         break;
                     // Trash keeps only a printed record, the same as Printed.
-                    case StatusID.Trash:
+                    case StatusID.TRASHED:
                         createPrintedLane(lane, lanes[stateIndex].Item2);
                         break;
                     default:
@@ -598,7 +598,7 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
                 return false;
             }
 
-            laneSection.StatusTypeId = (int)StatusID.Prepared;
+            laneSection.StatusTypeId = (int)StatusID.STARTED;
             section.PrintStartDate = printStartDateUtc;
             var ret = this.Ctx.SaveChanges();
             // The reloads refresh the tracked section and lane from the database after the save,
@@ -627,7 +627,7 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
 
             // isTrash chooses Trash over Printed. Either way, the section's PrintEndDate is also
             // set.
-            laneSection.StatusTypeId = isTrash ? (int)StatusID.Trash : (int)StatusID.Printed;
+            laneSection.StatusTypeId = isTrash ? (int)StatusID.TRASHED : (int)StatusID.PRINTED;
 
             if (disabled.HasValue && laneSection.LaneDisabled != disabled.Value)
             {
@@ -678,7 +678,7 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
                 return false;
             }
 
-            laneSection.StatusTypeId = (int)StatusID.Qualified;
+            laneSection.StatusTypeId = (int)StatusID.QUALIFIED;
             if (disabled.HasValue && laneSection.LaneDisabled != disabled.Value)
             {
                 laneSection.LaneDisabled = disabled.Value;
@@ -722,7 +722,7 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
                 return false;
             }
 
-            laneSection.StatusTypeId = (int)StatusID.Finished;
+            laneSection.StatusTypeId = (int)StatusID.FINISHED;
             // FinishingEndDate is always overwritten, so passing null clears a stored end date.
             laneSection.FinishingEndDate = finishingEndDateUtc;
             if (disabled.HasValue && laneSection.LaneDisabled != disabled.Value)
@@ -771,7 +771,7 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
             // Resetting moves the lane back to Printed or Trash and clears FinishingEndDate. Stage
             // records are left in place, so ToLaneSection still reads Qualified or Finished
             // counts.
-            var newStatus = setToTrashed ? (int)StatusID.Trash : (int)StatusID.Printed;
+            var newStatus = setToTrashed ? (int)StatusID.TRASHED : (int)StatusID.PRINTED;
             // When the lane already has the target status, the method returns true without saving,
             // and FinishingEndDate stays unchanged.
             if (newStatus == laneSection.StatusTypeId)
@@ -899,9 +899,7 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
 
         public bool AddSyncMarks(Guid sectionId, IList<Types.SyncMark> syncMarks)
         {
-            // Single throws for an unknown section instead of returning null, so the null branch
-            // after it cannot be reached.
-            var section = this.Ctx.Sections.Include(s => s.LaneSections).Single(s => s.Id == sectionId);
+            var section = this.Ctx.Sections.Include(s => s.LaneSections).SingleOrDefault(s => s.Id == sectionId);
             if (section == null)
             {
                 return false;
@@ -958,7 +956,7 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
             // needed.
             switch ((StatusID)laneSection.StatusTypeId)
             {
-                case StatusID.Qualified:
+                case StatusID.QUALIFIED:
                     var ql = this.Ctx.QualifiedLanes.SingleOrDefault(l => l.LaneSectionId == laneSection.Id);
                     if (ql != null)
                     {
@@ -980,7 +978,7 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
                         this.Ctx.QualifiedLanes.Add(ql);
                     }
                     break;
-                case StatusID.Finished:
+                case StatusID.FINISHED:
                     var fl = this.Ctx.FinishedLanes.SingleOrDefault(l => l.LaneSectionId == laneSection.Id);
                     if (fl != null)
                     {
@@ -1114,14 +1112,14 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
                 }
                 switch ((StatusID)r.Status)
                 {
-                    case StatusID.Trash:
+                    case StatusID.TRASHED:
                         return trash;
-                    case StatusID.Finished:
+                    case StatusID.FINISHED:
                         return finished;
-                    case StatusID.Pending:
-                    case StatusID.Prepared:
-                    case StatusID.Printed:
-                    case StatusID.Qualified:
+                    case StatusID.REGISTERED:
+                    case StatusID.STARTED:
+                    case StatusID.PRINTED:
+                    case StatusID.QUALIFIED:
                         return other;
                     // Status values outside the known cases are always included, whatever the
                     // flags say.
