@@ -258,7 +258,7 @@ namespace TordaNex.Controls.Common
 
             // Expects c, m and y in 0–1 so that the complemented, scaled and rounded values fit in
             // a byte.
-            return Color.FromArgb((byte)255, (byte)(_r * 255 + 0.5), (byte)(_b * 255 + 0.5), (byte)(_g * 255 + 0.5));
+            return Color.FromArgb((byte)255, (byte)(_r * 255 + 0.5), (byte)(_g * 255 + 0.5), (byte)(_b * 255 + 0.5));
         }
 
         #endregion

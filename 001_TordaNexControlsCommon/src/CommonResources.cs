@@ -8,7 +8,6 @@
  */
 using TordaNex.Controls.Common;
 using TordaNex.Utilities.Common;
-using TordaNex.Utilities.Common.Resources;
 using System;
 using System.Windows;
 using System.Windows.Markup;

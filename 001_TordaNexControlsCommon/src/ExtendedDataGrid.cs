@@ -19,7 +19,7 @@ namespace TordaNex.Controls.Common
     public class ExtendedDataGrid : DataGrid
     {
         public static readonly DependencyProperty DataGridColumnInfoProperty =
-            DependencyProperty.Register("DataGridColumnInfo", typeof(ObservableCollection<DataGridColumnInfo>), typeof(ExtendedDataGrid), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, ColumnInfoChangedCallback));
+            DependencyProperty.Register(nameof(DataGridColumnInformation), typeof(ObservableCollection<DataGridColumnInfo>), typeof(ExtendedDataGrid), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, ColumnInfoChangedCallback));
 
         private bool _inWidthChange;
         /// <summary>

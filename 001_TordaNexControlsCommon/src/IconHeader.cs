@@ -54,11 +54,11 @@ namespace TordaNex.Controls.Common
         }
 
 
-        public Thickness CornerRadius
+        public CornerRadius CornerRadius
         {
             get
             {
-                return (Thickness)GetValue(CornerRadiusProperty);
+                return (CornerRadius)GetValue(CornerRadiusProperty);
             }
             set
             {

@@ -593,6 +593,28 @@ namespace TordaNex.Controls.Common
 			public bool MaxIsIncluded { get; set; }
 
 			public bool RangeIsExclusive { get; set; }
+
+			/// <summary>
+			/// The text must convert to T and lie within the range, or outside it when RangeIsExclusive.
+			/// </summary>
+			public override ValidationResult Validate(object value, CultureInfo cultureInfo)
+			{
+				T number;
+				try
+				{
+					number = (T) System.Convert.ChangeType(value, typeof(T), cultureInfo);
+				}
+				catch (Exception e)
+				{
+					return new ValidationResult(false, e.ReasonMessage());
+				}
+
+				var aboveMin = MinIsIncluded ? number.CompareTo(MinValue) >= 0 : number.CompareTo(MinValue) > 0;
+				var belowMax = MaxIsIncluded ? number.CompareTo(MaxValue) <= 0 : number.CompareTo(MaxValue) < 0;
+				if ((aboveMin && belowMax) != RangeIsExclusive)
+					return ValidationResult.ValidResult;
+				return new ValidationResult(false, (RangeIsExclusive ? XLocalization.Loc("Value must lie outside", "ValueOutsideRange") : XLocalization.Loc("Value must lie within", "ValueWithinRange")) + " " + RangeStr);
+			}
 		}
 
 		[SuppressMessage("Microsoft.Maintainability", "CA1501:AvoidExcessiveInheritance")]

@@ -94,13 +94,13 @@ namespace TordaNex.Controls.Common
                 // Modes that write into Value need the source property's type to be accepted by
                 // ValueProperty.
                 if (mode == BindingMode.OneTime || mode == BindingMode.OneWay || mode == BindingMode.TwoWay)
-                    if (!ValueProperty.IsValidValue(toBindProperty.PropertyType))
+                    if (!ValueProperty.PropertyType.IsAssignableFrom(toBindProperty.PropertyType))
                         throw new ArgumentException($"Property {toBindProperty.Name} can not be binded to {ValueProperty.Name}");
 
                 // Modes that write back to the source need ValueProperty's type to be accepted by
                 // the source property.
                 if (mode == BindingMode.OneWayToSource || mode == BindingMode.TwoWay)
-                    if (!toBindProperty.IsValidValue(ValueProperty.PropertyType))
+                    if (!toBindProperty.PropertyType.IsAssignableFrom(ValueProperty.PropertyType))
                         throw new ArgumentException($"Property {ValueProperty.Name} can not be binded to {toBindProperty.Name}");
 
                 var binding = new Binding(toBindProperty.Name)

@@ -112,7 +112,7 @@ namespace TordaNex.Controls.Common
 
             // If anything is non-empty here, there is at least a single visible element and the aggregation
             // result has a value
-            m_lastResult = visibleElements.Count == 0 ? VisibilityGroupAggregationResult.NoneVisible : VisibilityGroupAggregationResult.AnyVisible;
+            m_lastResult = visibleElements.Count == 0 ? VisibilityGroupAggregationResult.Invisible : VisibilityGroupAggregationResult.Visible;
             foreach (var parent in m_parents)
             {
                 XVisibilityGroup.SetVisibilityGroupAggregationResult(parent, m_lastResult);

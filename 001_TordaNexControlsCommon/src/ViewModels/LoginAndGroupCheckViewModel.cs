@@ -260,7 +260,7 @@ namespace TordaNex.Controls.Common.ViewModels
 
         public bool DoCanAcceptCmd()
         {
-            bool ret = !string.IsNullOrWhiteSpace(CurrentUser.Credentials) &&
+            bool ret = !string.IsNullOrWhiteSpace(UserCredientialsEntered) &&
                        !string.IsNullOrWhiteSpace(_passwordBx.Password) &&
                        !string.IsNullOrWhiteSpace(Comment);
 
