@@ -28,7 +28,7 @@ namespace TordaNex.DatabaseTest
         {
             try
             {
-                var p = Properties.Settings.Default;
+                var p = DatabaseTest.Properties.Settings.Default;
                 // CallUpgrade is true only in fresh settings, so older user settings are copied
                 // over once per new version.
                 if (p.CallUpgrade)
@@ -78,9 +78,9 @@ namespace TordaNex.DatabaseTest
                         ExtendedTordaNexMessageBox.ShowMessageBox(msg2, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                     }
 
-                    // Restarts the app with each original argument quoted; the first argument is
-                    // the executable path itself and is passed along too.
-                    Process.Start(typeof(App).Assembly.Location, string.Join(" ", Environment.GetCommandLineArgs().Select(a => "\"" + a + "\"")));
+                    // Restarts the app with each original argument quoted; the first entry of
+                    // GetCommandLineArgs is the executable path itself and is left out.
+                    Process.Start(typeof(App).Assembly.Location, string.Join(" ", Environment.GetCommandLineArgs().Skip(1).Select(a => "\"" + a + "\"")));
                     Environment.Exit(0);                    
                 }
 
@@ -91,7 +91,7 @@ namespace TordaNex.DatabaseTest
 
         protected override void OnExit(ExitEventArgs e)
         {
-            Properties.Settings.Default.Save();
+            DatabaseTest.Properties.Settings.Default.Save();
 
             base.OnExit(e);
         }

@@ -72,6 +72,9 @@ namespace TordaNex.DatabaseTest
             UpdateServerDatabases();
             UpdateServerInstancesCommand = new RelayCommand(UpdateServerInstances, () => UpdateServerInstancesFinished);
             UpdateServerDatabasesCommand = new RelayCommand(UpdateServerDatabases, () => ServerDatabaseUpdateFinished);
+            ServerDatabaseBackupCommand = new RelayCommand(BackupServerDatabases, () => ServerDatabaseBackupFinished && ServerDatabaseRestoreFinished);
+            ServerDatabaseRestoreCommand = new RelayCommand(RestoreServerDatabases, () => ServerDatabaseBackupFinished && ServerDatabaseRestoreFinished);
+            ShowUserPw = !Settings.IntegratedSecurity && !Settings.DefaultTechnicalUser;
         }
 
         private void SettingsOnPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -164,9 +167,9 @@ namespace TordaNex.DatabaseTest
                     foreach (var instance in hklmRoot.GetValueNames())
                     {
                         // Local instances come from the registry value names and are listed as
-                        // MACHINE\INSTANCE; the network scan below skips this machine so they are
-                        // not listed twice.
-                        m_serverInstances.Add(Environment.MachineName + @"\" + instance);
+                        // MACHINE\INSTANCE, the default instance (MSSQLSERVER) as MACHINE; the network
+                        // scan below skips this machine so they are not listed twice.
+                        m_serverInstances.Add(instance == "MSSQLSERVER" ? Environment.MachineName : Environment.MachineName + @"\" + instance);
                     }
                 }
             }
