@@ -62,7 +62,7 @@ namespace TordaNex.Stubs.SqlServer
     /// <summary>Effort's provider services, answering with SQL Server's own provider manifest.</summary>
     public sealed class SqlServerStandInServices : EffortProviderServices
     {
-        public static readonly SqlServerStandInServices Instance = new SqlServerStandInServices();
+        public static new readonly SqlServerStandInServices Instance = new SqlServerStandInServices();
 
         protected override DbProviderManifest GetDbProviderManifest(string manifestToken) => SqlProviderServices.Instance.GetProviderManifest(manifestToken);
 
