@@ -72,9 +72,11 @@ namespace TordaNex.DatabaseTest
             UpdateServerDatabases();
             UpdateServerInstancesCommand = new RelayCommand(UpdateServerInstances, () => UpdateServerInstancesFinished);
             UpdateServerDatabasesCommand = new RelayCommand(UpdateServerDatabases, () => ServerDatabaseUpdateFinished);
-            ServerDatabaseBackupCommand = new RelayCommand(BackupServerDatabases, () => ServerDatabaseBackupFinished && ServerDatabaseRestoreFinished);
-            ServerDatabaseRestoreCommand = new RelayCommand(RestoreServerDatabases, () => ServerDatabaseBackupFinished && ServerDatabaseRestoreFinished);
-            ShowUserPw = !Settings.IntegratedSecurity && !Settings.DefaultTechnicalUser;
+            // Backup and restore are offered only while neither of them runs.
+            Func<bool> noBackupOrRestoreRuns = () => ServerDatabaseBackupFinished && ServerDatabaseRestoreFinished;
+            ServerDatabaseBackupCommand = new RelayCommand(BackupServerDatabases, noBackupOrRestoreRuns);
+            ServerDatabaseRestoreCommand = new RelayCommand(RestoreServerDatabases, noBackupOrRestoreRuns);
+            UpdateShowUserPw();
         }
 
         private void SettingsOnPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -88,12 +90,16 @@ namespace TordaNex.DatabaseTest
                 case nameof(Settings.Password):
                 case nameof(Settings.User):
                     UpdateServerDatabases();
-                    // User and password fields are shown only when neither integrated security nor
-                    // the default technical user is selected.
-                    ShowUserPw = !Settings.IntegratedSecurity && !Settings.DefaultTechnicalUser;
+                    UpdateShowUserPw();
                     break;
             }
         }
+
+        /// <summary>
+        /// User and password fields are shown only when neither integrated security nor the default
+        /// technical user is selected.
+        /// </summary>
+        private void UpdateShowUserPw() => ShowUserPw = !Settings.IntegratedSecurity && !Settings.DefaultTechnicalUser;
 
         #region Settings
 
