@@ -497,8 +497,8 @@ namespace TordaNex.DatabaseTest
         private static string QuoteName(string name) => "[" + (name ?? string.Empty).Replace("]", "]]") + "]";
 
         /// <summary>
-        /// Runs on a pool thread yet shows the save dialog; returns (null, true) on cancel so that
-        /// no message appears.
+        /// Runs on a pool thread and shows the save dialog on the UI thread; returns (null, true) on
+        /// cancel so that no message appears.
         /// </summary>
         private (string Message, bool Success) BackupServerDatabasesImpl()
         {
@@ -523,7 +523,7 @@ namespace TordaNex.DatabaseTest
                 OverwritePrompt = true,
             };
 
-            if (true != saveFileDialog.ShowDialog())
+            if (true != m_dispatcher.Invoke(() => saveFileDialog.ShowDialog()))
             {
                 connection.Close();
                 return (null, true);
@@ -656,7 +656,7 @@ namespace TordaNex.DatabaseTest
             };
 
             // On cancel, multi-user access is restored; this runs without a DB_ID check.
-            if (true != openFileDialog.ShowDialog())
+            if (true != m_dispatcher.Invoke(() => openFileDialog.ShowDialog()))
             {
                 query = "ALTER DATABASE " + QuoteName(Settings.DatabaseName) + " SET MULTI_USER";
                 using (var command = new SqlCommand(query, connection))

@@ -18,17 +18,19 @@ namespace TordaNex.Tests.DatabaseTest
         };
 
         [Fact]
-        public void WindowsLoginUsesIntegratedSecurityForTheDatabaseAndMaster()
+        public void WindowsLoginUsesIntegratedSecurityForTheServerAndMaster()
         {
             var settings = NewSettings(true, false);
 
-            var database = new SqlConnectionStringBuilder(StepHelper.GetSqlConnectionString(settings));
+            var server = new SqlConnectionStringBuilder(StepHelper.GetSqlConnectionString(settings));
             var master = new SqlConnectionStringBuilder(StepHelper.GetMasterConnectionString(settings));
 
-            Assert.Equal(@"PC1\SQLEXPRESS", database.DataSource);
-            Assert.Equal("QualityLink", database.InitialCatalog);
-            Assert.True(database.IntegratedSecurity);
-            Assert.Equal("", database.UserID);
+            // The chosen database is not part of the server connection, so the database list of
+            // another server does not depend on it.
+            Assert.Equal(@"PC1\SQLEXPRESS", server.DataSource);
+            Assert.Equal("", server.InitialCatalog);
+            Assert.True(server.IntegratedSecurity);
+            Assert.Equal("", server.UserID);
             Assert.Equal("master", master.InitialCatalog);
         }
 

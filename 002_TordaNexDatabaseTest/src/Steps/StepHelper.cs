@@ -11,7 +11,10 @@ namespace TordaNex.DatabaseTest.Steps
     /// </summary>
     public static class StepHelper
     {
-        public static string GetSqlConnectionString(Settings settings) => GetConnectionString(settings, settings.DatabaseName);
+        /// <summary>
+        /// The server instance with the chosen login and no initial catalog.
+        /// </summary>
+        public static string GetSqlConnectionString(Settings settings) => GetConnectionString(settings, null);
 
         public static string GetMasterConnectionString(Settings settings) => GetConnectionString(settings, "master");
 
