@@ -36,8 +36,7 @@ namespace TordaNex.Utilities.Serialization
 
       public static IEnumerable<TAttribute> Attributes<TAttribute>(this ICustomAttributeProvider me) where TAttribute : Attribute
       {
-         // Cast throws if any attribute on the member is not a TAttribute.
-         return me.GetCustomAttributes(true).Cast<TAttribute>();
+         return me.GetCustomAttributes(true).OfType<TAttribute>();
       }
 
 
@@ -89,11 +88,6 @@ namespace TordaNex.Utilities.Serialization
 
                if (null != typeArguments && false == mInfo.IsGenericMethod)
                   continue;
-
-               // Reached only when typeArguments is null and the method is not generic, since the
-               // checks above skip all other null cases.
-               if (null == typeArguments)
-                  throw new ArgumentNullException("typeArguments");
 
                // MakeGenericMethod throws if the argument count or constraints do not match.
                MethodInfo genMethodInfo = mInfo.IsGenericMethod ? mInfo.MakeGenericMethod(typeArguments) : mInfo;

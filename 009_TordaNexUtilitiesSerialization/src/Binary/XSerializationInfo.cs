@@ -25,23 +25,20 @@ namespace TordaNex.Utilities.Serialization.Binary
       }
 
 
-      /// <summary>
-      /// Links are cached per runtime type with the attribute types of the first call; later calls
-      /// with other attribute types reuse them.
-      /// </summary>
-      static readonly Dictionary<Type, FldSerLinks> g_serLinksLookup = new Dictionary<Type, FldSerLinks>();
+      /// <summary>Links are cached per runtime type and attribute types.</summary>
+      static readonly Dictionary<Tuple<Type, Type, Type>, FldSerLinks> g_serLinksLookup = new Dictionary<Tuple<Type, Type, Type>, FldSerLinks>();
 
 
       static IDictionary<int, FldSerLink> SerFldsTemplateFromObjType(object srcObj, Type includeAttrType, Type excludeAttrType)
       {
-         Type type = srcObj.GetType();
+         var key = Tuple.Create(srcObj.GetType(), includeAttrType, excludeAttrType);
 
          FldSerLinks links;
          // The lock makes concurrent first use of a type build and add the entry only once.
          lock (g_serLinksLookup) {
-            if (!g_serLinksLookup.TryGetValue(type, out links)) {
+            if (!g_serLinksLookup.TryGetValue(key, out links)) {
                links = SerFldsFromObj(srcObj, includeAttrType, excludeAttrType, false);
-               g_serLinksLookup.Add(type, links);
+               g_serLinksLookup.Add(key, links);
             }
          }
 
