@@ -329,6 +329,9 @@ namespace TordaNex.Utilities.Localization
                         return Code;
 
                     default:
+                        // Reference columns such as "DE_ref" are returned as stored.
+                        if (neutralCulturesName.EndsWith("_ref", StringComparison.OrdinalIgnoreCase))
+                            return GetValue(neutralCulturesName);
                         // Fallback is off here, so the indexer returns the stored column text even
                         // when it is outdated. Unknown culture names throw instead of returning
                         // empty.
@@ -624,9 +627,9 @@ namespace TordaNex.Utilities.Localization
             // than the buffer size but smaller than the size you need to provide for a succesful call.
             // Added a buffer with twice the size of the string.
             int len = NativeMethods.LCMapString(lcid, mapFlags, source, source.Length, buffer, buffer.Length);
-            // The native call returns the number of characters written. That count sizes the
+            // The native call returns the number of characters written, zero on failure. That count sizes the
             // result, so only the mapped part of the oversized buffer is copied.
-            if (len < 0)
+            if (len <= 0)
             {
                 result = null;
                 return false;
@@ -801,13 +804,11 @@ namespace TordaNex.Utilities.Localization
         public bool IsInit { get; set; }
 
         /// <summary>
-        /// The culture text casing follows the current culture through ToUpper, unlike
-        /// GetPropertyNameForCultureName, which is culture-invariant. For example "de" becomes
-        /// "DE_valid".
+        /// For example "de" becomes "DE_valid", whatever the current culture.
         /// </summary>
         private static string ValidPropNameFromLanguage(string lang)
         {
-            return lang.ToUpper().Replace("-", "_") + "_valid";
+            return lang.ToUpperInvariant().Replace("-", "_") + "_valid";
         }
 
         /// <summary>
@@ -896,8 +897,9 @@ namespace TordaNex.Utilities.Localization
                     {
                         validColumn = ValidPropNameFromLanguage(prop);
 
-                        // Special handling only if we're not initializing the values:
-                        if (!IsInit)
+                        // Special handling only if we're not initializing the values; the English
+                        // reference "ref" has no reference of its own:
+                        if (!IsInit && !"ref".Equals(prop, StringComparison.OrdinalIgnoreCase))
                         {
                             refColumn = prop + "_ref";
 

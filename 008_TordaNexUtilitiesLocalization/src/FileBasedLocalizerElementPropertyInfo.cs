@@ -74,7 +74,7 @@ namespace TordaNex.Utilities.Localization
         public override bool CanWrite { get { return true; } }
         public override object[] GetCustomAttributes(bool inherit) { return ArrayDefaults<object>.Empty; }
         public override object[] GetCustomAttributes(Type attributeType, bool inherit) { return ArrayDefaults<object>.Empty; }
-        public override bool IsDefined(Type attributeType, bool inherit) { return attributeType == typeof(FileBasedLocalizerElement); }
+        public override bool IsDefined(Type attributeType, bool inherit) { return false; }
         public override string Name { get { return m_prop; } }
         public override Type DeclaringType { get { return typeof(FileBasedLocalizerElement); } }
         public override Type ReflectedType { get { return typeof(FileBasedLocalizerElement); } }

@@ -185,7 +185,7 @@ namespace TordaNex.Utilities.Localization
         {
             // A null culture gives the current text. Otherwise the text is looked up again for
             // that culture rather than taken from the registered one.
-            return culture == null ? Text : PostProcess(XLocalization.Loc(DefaultText, Key, culture));
+            return culture == null ? Text : PostProcess(XLocalization.Loc(m_defaultText, Key, culture));
         }
 
         string IFormattable.ToString(string format, IFormatProvider formatProvider)

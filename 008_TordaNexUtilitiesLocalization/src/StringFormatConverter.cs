@@ -37,7 +37,11 @@ namespace TordaNex.Utilities.Localization
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             var cul = this.m_culture != null ? this.m_culture : culture;
-            // ChangeType needs IConvertible values and ignores the format parameter.
+            // A format string parameter formats the value; without one, ChangeType needs
+            // IConvertible values.
+            var format = parameter as string;
+            if (!string.IsNullOrEmpty(format))
+                return string.Format(cul, format, value);
             return System.Convert.ChangeType(value, targetType, cul);
         }
 

@@ -67,6 +67,38 @@ namespace TordaNex.Tests.Localization
         }
 
         [Fact]
+        public void ReferenceColumnsReadBackAndTheEnglishReferenceGetsNoReferenceOfItsOwn()
+        {
+            var element = FileBasedLocalizer.Create(m_path).Items["Greeting"];
+
+            Assert.Equal("Hello", element["DE_ref"]);
+
+            element.Reference = "Hi";
+            Assert.Equal("Hi", element.Reference);
+            Assert.Equal("", element["ref_ref"]);
+        }
+
+        [Fact]
+        public void ValidityEventsNameTheLanguagePropertyUnderATurkishCulture()
+        {
+            var element = new FileBasedLocalizerElement { Default = "Hello" };
+            var raised = new System.Collections.Generic.List<string>();
+            element.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("tr-TR");
+            try
+            {
+                element["it"] = "Ciao";
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
+            Assert.Contains("IT_valid", raised);
+        }
+
+        [Fact]
         public void LocFallsBackToTheDefaultWithoutALocalizerAndReasonMessageJoinsInnerMessages()
         {
             Localizer.Current = null;
