@@ -319,9 +319,8 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
             {
                 // The article number is the text before the bar minus one more character, and the
                 // description is everything after the bar. For "AB-1 |Cup" the number is "AB-1"
-                // and the description is "Cup". A bar at index 0 makes the length -1, which
-                // throws.
-                articleNr = articleNumber.Substring(0, indexOfBar - 1);
+                // and the description is "Cup". A bar at index 0 or 1 gives an empty number.
+                articleNr = articleNumber.Substring(0, Math.Max(indexOfBar - 1, 0));
                 description = articleNumber.Substring(indexOfBar + 1,
                     articleNumber.Length - indexOfBar - 1);
             }
@@ -905,13 +904,17 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
                 return false;
             }
 
+            // A mark for an unknown lane fails the whole list before any mark is added.
+            if (syncMarks.Any(mark => section.LaneSections.All(l => l.LaneIndex != mark.LaneIndex)))
+            {
+                return false;
+            }
+
             foreach (var mark in syncMarks)
             {
                 var laneSection = section.LaneSections.SingleOrDefault(l => l.LaneIndex == mark.LaneIndex);
                 if (laneSection == null)
                 {
-                    // A mark for an unknown lane returns false before saving. Marks already added
-                    // stay tracked in the context and go out with the next SaveChanges.
                     return false;
                 }
 

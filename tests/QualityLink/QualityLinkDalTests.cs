@@ -109,6 +109,7 @@ namespace TordaNex.Tests.QualityLink
 
             Assert.True(dal.AddSyncMarks(sectionId, new[] { new SyncMark(0, "BC-0"), new SyncMark(1, "BC-1") }));
             Assert.False(dal.AddSyncMarks(Guid.NewGuid(), new[] { new SyncMark(0, "BC-X") }));
+            Assert.False(dal.AddSyncMarks(sectionId, new[] { new SyncMark(0, "BC-L"), new SyncMark(5, "BC-5") }));
             Assert.True(dal.EditSyncMarks(sectionId, new[] { new SyncMark(1, "BC-9") }));
 
             Assert.Equal(new[] { "BC-0", "BC-9" }, dal.GetAllSyncMarks().OrderBy(c => c));
