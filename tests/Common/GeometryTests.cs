@@ -14,6 +14,14 @@ namespace TordaNex.Tests.Common
             // Two unit squares 3 apart: the nearest facing edges are 3 apart.
             Assert.Equal(3, new Rect(0, 0, 1, 1).HausdorffDist(new Rect(4, 0, 1, 1)), 9);
             Assert.Equal(0, new Rect(0, 0, 2, 2).HausdorffDist(new Rect(1, 1, 2, 2)));
+            Assert.Equal(new Rect(-2, -3, 3, 4), new Rect(-1.5, -2.5, 2.2, 3.2).CeilingRect());
+        }
+
+        [Fact]
+        public void MovingARectAtACornerKeepsItsSize()
+        {
+            Assert.Equal(new Rect(5, 5, 2, 3), new Rect(0, 0, 2, 3).AsMovedAtTopLeft(new Point(5, 5)));
+            Assert.Equal(new Rect(3, 2, 2, 3), new Rect(0, 0, 2, 3).AsMovedAtBottomRight(new Point(5, 5)));
         }
 
         [Fact]
@@ -44,6 +52,37 @@ namespace TordaNex.Tests.Common
             Assert.Equal(10, rect.Height, 9);
             Assert.True(rect.IntersectsWith(new Rect(9, 9, 5, 5)));
             Assert.False(rect.Contains(new Point(4, 5)));
+        }
+
+        [Fact]
+        public void RotatedRectIntersectGivesTheOverlapTheInnerRectOrNothing()
+        {
+            Assert.Equal(new Rect(5, 5, 5, 5), Clipped(new Rect(5, 5, 10, 10)));
+            Assert.Equal(new Rect(2, 0, 6, 10), Clipped(new Rect(2, -2, 6, 20)));
+            Assert.Equal(new Rect(2, 2, 3, 3), Clipped(new Rect(2, 2, 3, 3)));
+            Assert.True(Clipped(new Rect(20, 20, 3, 3)).IsEmpty);
+            Assert.True(Clipped(Rect.Empty).IsEmpty);
+        }
+
+        private static Rect Clipped(Rect r)
+        {
+            var rect = new RotatedRect(new Rect(0, 0, 10, 10));
+            rect.Intersect(r);
+            return rect.Bounds;
+        }
+
+        [Fact]
+        public void RotatedRectsCrossEmptyAndMirror()
+        {
+            Assert.True(RotatedRect.Empty.IsEmpty);
+
+            var bar = new RotatedRect(new Rect(0, 4, 10, 2));
+            Assert.True(bar.IntersectsWith(new Rect(4, 0, 2, 10)));
+            Assert.True(bar.IntersectsWith(new RotatedRect(new Rect(4, 0, 2, 10))));
+
+            var mirrored = new RotatedRect(new Rect(3, 4, 10, 5));
+            mirrored.Scale(2, -1);
+            Assert.Equal(new Point(6, -9), mirrored.D);
         }
     }
 }

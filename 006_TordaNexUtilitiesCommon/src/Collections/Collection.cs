@@ -408,25 +408,25 @@ namespace TordaNex.Utilities.Common.Collections
     {
       CheckReentrancy();
 
-      // Shifts the items between the two positions through the indexer one step at a time, so each
-      // step raises its own Replace and register events before the final Move.
+      // Shifts the items between the two positions in the underlying list one step at a time, so
+      // only the final Move is raised.
       var removedItem = this[oldIndex];
       if (oldIndex < newIndex)
       {
         for (int i = oldIndex; i < newIndex; i++)
         {
-          this[i] = this[i + 1];
+          Items[i] = Items[i + 1];
         }
       }
       else
       {
         for (int i = oldIndex; i > newIndex; i--)
         {
-          this[i] = this[i - 1];
+          Items[i] = Items[i - 1];
         }
       }
 
-      this[newIndex] = removedItem;
+      Items[newIndex] = removedItem;
 
       OnPropertyChanged(IndexerName);
       OnCollectionChanged(NotifyCollectionChangedAction.Move, removedItem, newIndex, oldIndex);
@@ -440,17 +440,19 @@ namespace TordaNex.Utilities.Common.Collections
       {
         using (BlockReentrancy())
         {
-          // When the only handler belongs to a CollectionView, the view is refreshed instead of
-          // receiving the event, which also lets it accept multi-item events it would otherwise
-          // reject.
-          var view = eventHandler.Target as CollectionView;
-          if (view != null)
+          // A handler that belongs to a CollectionView refreshes the view instead of receiving the
+          // event, which also lets it accept multi-item events it would otherwise reject.
+          foreach (NotifyCollectionChangedEventHandler handler in eventHandler.GetInvocationList())
           {
-            view.Refresh();
-          }
-          else
-          {
-            eventHandler(this, e);
+            var view = handler.Target as CollectionView;
+            if (view != null)
+            {
+              view.Refresh();
+            }
+            else
+            {
+              handler(this, e);
+            }
           }
         }
       }

@@ -25,14 +25,14 @@ namespace TordaNex.Utilities.Common.Geometry
     #region contruction
     /// <summary>
     /// From a Rect, A is TopLeft and the direction is (1,0). The perpendicular (0,1) then points
-    /// down, so D is BottomLeft and C is BottomRight.
+    /// down, so D is BottomLeft and C is BottomRight. The empty Rect's negative width makes an
+    /// empty rectangle.
     /// </summary>
     public RotatedRect(Rect rect)
     {
       m_anchor = rect.TopLeft;
-      m_orientNorm = rect.TopRight - rect.TopLeft;
-      m_width = m_orientNorm.Length;
-      m_orientNorm.Normalize();
+      m_orientNorm = new Vector(1, 0);
+      m_width = rect.Width;
       m_height = rect.Height;
     }
 
@@ -208,7 +208,8 @@ namespace TordaNex.Utilities.Common.Geometry
     /// <summary>
     /// Anchor coordinates are scaled as points, lengths by the magnitudes, and a negative factor
     /// flips that component of the direction. Example: Scale(2,-1) on anchor (3,4) with direction
-    /// (1,0) gives anchor (6,-4), width doubled and direction (1,-0).
+    /// (1,0) gives anchor (6,-4), width doubled and direction (1,-0). A factor negative on one axis
+    /// mirrors the rectangle, so the height changes side.
     /// </summary>
     public void Scale(double scaleX, double scaleY)
     {
@@ -218,7 +219,7 @@ namespace TordaNex.Utilities.Common.Geometry
       m_anchor.X *= scaleX;
       m_anchor.Y *= scaleY;
       m_width *= System.Math.Abs(scaleX);
-      m_height *= System.Math.Abs(scaleY);
+      m_height *= System.Math.Abs(scaleY) * SafeSign(scaleX * scaleY);
       m_orientNorm.X *= System.Math.Sign(scaleX);
       m_orientNorm.Y *= System.Math.Sign(scaleY);
     }
@@ -262,9 +263,10 @@ namespace TordaNex.Utilities.Common.Geometry
       if (IsEmpty || r.IsEmpty)
         return false;
 
-      // Overlap is reported when any corner of either rectangle lies inside the other.
+      // Overlap is reported when any corner of either rectangle lies inside the other, or when
+      // their edges cross.
       return Contains( r.A ) || Contains( r.B ) || Contains( r.C ) || Contains( r.D ) ||
-          r.Contains(A) || r.Contains(B) || r.Contains(C) || r.Contains(D);
+          r.Contains(A) || r.Contains(B) || r.Contains(C) || r.Contains(D) || EdgesCross(r.A, r.B, r.C, r.D);
     }
 
     public bool IntersectsWith(Rect r)
@@ -273,7 +275,28 @@ namespace TordaNex.Utilities.Common.Geometry
         return false;
 
       return Contains(r.TopLeft) || Contains(r.TopRight) || Contains(r.BottomLeft) || Contains(r.BottomRight) ||
-          r.Contains(A) || r.Contains(B) || r.Contains(C) || r.Contains(D);
+          r.Contains(A) || r.Contains(B) || r.Contains(C) || r.Contains(D) ||
+          EdgesCross(r.TopLeft, r.TopRight, r.BottomRight, r.BottomLeft);
+    }
+
+    /// <summary>
+    /// True when an edge of this rectangle crosses an edge of the quadrilateral with the given
+    /// corners, in order.
+    /// </summary>
+    private bool EdgesCross(params Point[] corners)
+    {
+      var ownCorners = new[] { A, B, C, D };
+      for (var i = 0; i < 4; i++)
+      {
+        for (var j = 0; j < 4; j++)
+        {
+          Point crossing;
+          bool onBothEdges;
+          if (MathGeomHelper.LineLineIntersection(ownCorners[i], ownCorners[(i + 1) % 4], corners[j], corners[(j + 1) % 4], out crossing, out onBothEdges) == true && onBothEdges)
+            return true;
+        }
+      }
+      return false;
     }
 
     /// <summary>
@@ -282,9 +305,20 @@ namespace TordaNex.Utilities.Common.Geometry
     /// </summary>
     public void Intersect(Rect r)
     {
-      // Empty or zero-sized rectangles on either side leave this rectangle unchanged.
-      if (IsEmpty || r.IsEmpty || r.Width == 0 || r.Height == 0 || Width == 0 || Height == 0)
+      // An empty or zero-sized rectangle stays unchanged. An empty or zero-sized r, or one apart
+      // from this rectangle, leaves nothing; an r inside this rectangle is the intersection.
+      if (IsEmpty || Width == 0 || Height == 0)
         return;
+      if (r.IsEmpty || r.Width == 0 || r.Height == 0 || !IntersectsWith(r))
+      {
+        this = Empty;
+        return;
+      }
+      if (Contains(r))
+      {
+        this = r;
+        return;
+      }
 
       // line-line intersection, for both rectangle represent lines
       var rectSegToClip = new List<List<Point>>();
@@ -316,10 +350,11 @@ namespace TordaNex.Utilities.Common.Geometry
           bool linesIntersect;
           var intersect = MathGeomHelper.LineLineIntersection(rectSeg[i][0], rectSeg[i][1], rectSegToClip[j][0], rectSegToClip[j][1], out intersectPoint, out linesIntersect);
           // Where an edge crosses an edge of r, the endpoint lying outside r moves to the crossing
-          // point. The start is checked first and the end only if the start is inside.
+          // point; when both lie outside, the nearer one does.
           if (intersect == true && linesIntersect)
           {
-            if (!r.Contains(rectSeg[i][0]))
+            var startIsNearer = (intersectPoint - rectSeg[i][0]).Length < (intersectPoint - rectSeg[i][1]).Length;
+            if (!r.Contains(rectSeg[i][0]) && (startIsNearer || r.Contains(rectSeg[i][1])))
             {
               clipedRectSeg[i][0] = intersectPoint;
             }
@@ -344,40 +379,34 @@ namespace TordaNex.Utilities.Common.Geometry
       var cClipVector = possiblePointC - rectSeg[1][1];
       var dClipVector = possiblePointD - rectSeg[2][1];
 
-      // Each corner's clip vector is reduced to its component along the matching axis. A, B and D
-      // are then moved by those along-axis and across-axis shifts.
-      var longestOrientedVector = GetLongestOrientedVector(aClipVector, bClipVector, OrientNormalized);
-      var longestOrientedPerpVector = GetLongestOrientedVector(bClipVector, cClipVector, OrientPerpNormalized);
-      var longestOrientedVector2 = GetLongestOrientedVector(cClipVector, dClipVector, OrientNormalized);
-      var longestOrientedPerpVector2 = GetLongestOrientedVector(dClipVector, aClipVector, OrientPerpNormalized);
+      // Each side moves by the longest clip, along the matching axis, of the two corners that
+      // bound it: the side AD by A's and D's, AB by A's and B's, BC by B's and C's, CD by C's and
+      // D's. A, B and D are then moved by the shifts of the two sides they lie on.
+      var longestOrientedVector = GetLongestOrientedVector(aClipVector, dClipVector, OrientNormalized);
+      var longestOrientedPerpVector = GetLongestOrientedVector(aClipVector, bClipVector, OrientPerpNormalized);
+      var longestOrientedVector2 = GetLongestOrientedVector(bClipVector, cClipVector, OrientNormalized);
+      var longestOrientedPerpVector2 = GetLongestOrientedVector(cClipVector, dClipVector, OrientPerpNormalized);
 
-      m_anchor = possiblePointA = rectSeg[0][0] + longestOrientedVector + longestOrientedPerpVector2;
-      possiblePointB = rectSeg[0][1] + longestOrientedVector + longestOrientedPerpVector;
-      possiblePointD = rectSeg[2][1] + longestOrientedVector2 + longestOrientedPerpVector2;
+      m_anchor = possiblePointA = rectSeg[0][0] + longestOrientedVector + longestOrientedPerpVector;
+      possiblePointB = rectSeg[0][1] + longestOrientedVector2 + longestOrientedPerpVector;
+      possiblePointD = rectSeg[2][1] + longestOrientedVector + longestOrientedPerpVector2;
 
-      // Width and height are rebuilt as positive distances from the new anchor, and the direction
-      // is kept.
+      // Width and height are rebuilt as distances from the new anchor; the height keeps its side,
+      // and the direction is kept.
       m_width = (m_anchor - possiblePointB).Length;
-      m_height = (possiblePointD - m_anchor).Length;
+      m_height = (possiblePointD - m_anchor).Length * SafeSign(m_height);
     }
 
     /// <summary>
-    /// Weights each vector's components by the axis components and takes absolute values. It
-    /// returns b when b's weighted X and Y agree to 5 decimals and a's weighted length is smaller.
-    /// Otherwise it returns a when a's weighted X and Y agree and a's length is not smaller. In any
-    /// other case it returns the zero vector.
+    /// Takes each vector's component along the axis and returns, as a vector along the axis, the
+    /// component of greater magnitude (a's when both are equal).
     /// </summary>
     private Vector GetLongestOrientedVector(Vector aVec, Vector bVec, Vector orientationNormalized)
     {
-      var aBasisVec = new Vector(System.Math.Abs(aVec.X * orientationNormalized.X), System.Math.Abs(aVec.Y * orientationNormalized.Y));
-      var bBasisVec = new Vector(System.Math.Abs(bVec.X * orientationNormalized.X), System.Math.Abs(bVec.Y * orientationNormalized.Y));
+      var aLength = aVec * orientationNormalized;
+      var bLength = bVec * orientationNormalized;
 
-      if (System.Math.Abs(System.Math.Round(bBasisVec.X - bBasisVec.Y, 5)) < double.Epsilon && aBasisVec.LengthSquared < bBasisVec.LengthSquared)
-        return bVec;
-      else if (System.Math.Abs(System.Math.Round(aBasisVec.X - aBasisVec.Y, 5)) < double.Epsilon && aBasisVec.LengthSquared >= bBasisVec.LengthSquared)
-        return aVec;
-
-      return new Vector();
+      return orientationNormalized * (System.Math.Abs(aLength) >= System.Math.Abs(bLength) ? aLength : bLength);
     }
 
     /// <summary>
@@ -496,7 +525,7 @@ namespace TordaNex.Utilities.Common.Geometry
     /// <summary>
     /// Maps A, B and D through the matrix. The result is always a rectangle: D is rebuilt along the
     /// perpendicular of the new A→B direction, and only the length from A to the mapped D becomes
-    /// the height.
+    /// the height, on the side of AB where the mapped D lies.
     /// </summary>
     public void Transform(Matrix m)
     {
@@ -509,7 +538,7 @@ namespace TordaNex.Utilities.Common.Geometry
       m_orientNorm = (newRightCorner - m_anchor);
       m_width = m_orientNorm.Length;
       m_orientNorm.Normalize();
-      m_height = (newDownCorner - m_anchor).Length;
+      m_height = (newDownCorner - m_anchor).Length * SafeSign((newDownCorner - m_anchor) * OrientPerpNormalized);
     }
 
     /// <summary>

@@ -465,10 +465,7 @@ namespace TordaNex.Utilities.Common.Geometry
         /// </summary>
         public static Rect AsMovedAtTopLeft(this Rect me, Point valuePt)
         {
-            // The corner-point constructor sorts the coordinates, so a point past BottomRight
-            // flips the rect instead of failing. The rect is reshaped, not moved, despite the
-            // name.
-            return me == Rect.Empty ? Rect.Empty : new Rect(valuePt, me.BottomRight);
+            return me == Rect.Empty ? Rect.Empty : new Rect(valuePt, me.Size);
         }
 
         /// <summary>
@@ -476,9 +473,7 @@ namespace TordaNex.Utilities.Common.Geometry
         /// </summary>
         public static Rect AsMovedAtBottomRight(this Rect me, Point valuePt)
         {
-            // Like AsMovedAtTopLeft, this reshapes, and a point above or left of TopLeft gives a
-            // normalized rect.
-            return me == Rect.Empty ? Rect.Empty : new Rect(me.TopLeft, valuePt);
+            return me == Rect.Empty ? Rect.Empty : new Rect(new Point(valuePt.X - me.Width, valuePt.Y - me.Height), me.Size);
         }
 
         /// <summary>
@@ -1092,12 +1087,10 @@ namespace TordaNex.Utilities.Common.Geometry
             double t = r.Top;
             double b = r.Bottom;
 
-            // Rounds edges outward, away from the interior, only when the edge is on the far side
-            // of zero; for example, left 1.5 truncates to 1, left -1.5 ceils to -1, right 3.2
-            // ceils to 4 and right -3.2 truncates to -3. So the left/top edges move toward zero
-            // and the right/bottom edges move away from zero.
-            l = l < 0 ? Math.Ceiling(l) : Math.Truncate(l);
-            t = t < 0 ? Math.Ceiling(t) : Math.Truncate(t);
+            // Rounds edges outward, away from the interior; for example, left 1.5 truncates to 1,
+            // left -1.5 floors to -2, right 3.2 ceils to 4 and right -3.2 truncates to -3.
+            l = l < 0 ? Math.Floor(l) : Math.Truncate(l);
+            t = t < 0 ? Math.Floor(t) : Math.Truncate(t);
             r1 = r1 < 0 ? Math.Truncate(r1) : Math.Ceiling(r1);
             b = b < 0 ? Math.Truncate(b) : Math.Ceiling(b);
 

@@ -296,8 +296,11 @@ namespace TordaNex.Utilities.Common.Threading
             {
                 return;
             }
-            // Unlike the overloads above, this one has no check for the single-thread fallback, so
-            // even one partition is queued to the pool while the caller polls.
+            if (numThreads <= 1 & inCurrentThreadFallback)
+            {
+                func(0, 1, 0, numJobs);
+                return;
+            }
             int[] finished = new int[1];
             for (int i = 0; i < numThreads; i++)
             {

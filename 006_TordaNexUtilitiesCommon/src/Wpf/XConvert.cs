@@ -56,7 +56,7 @@ namespace TordaNex.Utilities.Common.Wpf
                 EndLineCap = p.StrokeEndLineCap,
                 DashCap = p.StrokeDashCap,
                 LineJoin = p.StrokeLineJoin,
-                MiterLimit = p.StrokeMiterLimit * scale,
+                MiterLimit = p.StrokeMiterLimit,
             };
             var dashes = p.StrokeDashArray;
             var offset = p.StrokeDashOffset * scale;

@@ -322,12 +322,14 @@ namespace TordaNex.Utilities.Common.Wpf
                 IActionContainer<bool> value;
                 Delegate? internalHandler;
                 // The bitmap is queued even if the media context turns out to be null, so a later
-                // forced InnerInvalidate still finds its pending rectangle.
+                // forced InnerInvalidate still finds its pending rectangle. A bitmap already
+                // waiting keeps its one handler.
+                var alreadyWaiting = TryGetRectToInvalidate(bitmap, out _, false);
                 var entry = AddInteropBitmapToInvalidate(bitmap, dirtyRect);
                 // MediaContext.From takes the bitmap's Dispatcher, so this must run on the thread
                 // that owns the bitmap.
                 var mediaContext = s_mediaContextFromMethod!.Invoke(null, new object[] { bitmap.Dispatcher });
-                if (mediaContext != null)
+                if (mediaContext != null && !alreadyWaiting)
                 {
                     // The container is closed over the internal Channel type so that its Raise
                     // method matches the ResourcesUpdatedHandler signature.
@@ -389,9 +391,9 @@ namespace TordaNex.Utilities.Common.Wpf
                 try
                 {
                     // The native WIC resolution is changed first; the managed DpiX and DpiY fields
-                    // are updated only if that call does not throw. The HRESULT it returns is not
-                    // checked.
-                    NativeMethods.SetResolution((Microsoft.Win32.SafeHandles.SafeHandleZeroOrMinusOneIsInvalid)unmanagedSourceField.GetValue(bitmap)!, dpiX, dpiY);
+                    // are updated only if that call succeeds.
+                    if (NativeMethods.SetResolution((Microsoft.Win32.SafeHandles.SafeHandleZeroOrMinusOneIsInvalid)unmanagedSourceField.GetValue(bitmap)!, dpiX, dpiY) < 0)
+                        return false;
                     backingFieldX.SetValue(bitmap, dpiX);
                     backingFieldY.SetValue(bitmap, dpiY);
                     return true;
@@ -425,8 +427,8 @@ namespace TordaNex.Utilities.Common.Wpf
             // Create memory mapped memory. The pixel step size is 32 bit (4 bytes).
             memory = new MappedMemory(size);
             // The section handle is owned by memory, which must stay alive as long as the bitmap
-            // uses it. Bgra32 is passed as the pixel format.
-            return (InteropBitmap)Imaging.CreateBitmapSourceFromMemorySection(memory.MemorySectionHandle, width, height, PixelFormats.Bgra32, step, 0);
+            // uses it.
+            return (InteropBitmap)Imaging.CreateBitmapSourceFromMemorySection(memory.MemorySectionHandle, width, height, PixelFormats.Bgr32, step, 0);
         }
 
         /// <summary>
