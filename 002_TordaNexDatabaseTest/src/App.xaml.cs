@@ -61,12 +61,12 @@ namespace TordaNex.DatabaseTest
                         }
                         else
                         {
-                            // With no file name, every per-user settings folder matching the app
-                            // name prefix is deleted instead.
+                            // With no file name, every per-user settings folder of this program
+                            // (named after its executable) is deleted instead.
                             var targetDir = Path.Combine(
                                 Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
                                 "TordaNex_GmbH");
-                            foreach (var file in Directory.GetDirectories(targetDir, appName + "Archiver" + "*", SearchOption.TopDirectoryOnly))
+                            foreach (var file in Directory.GetDirectories(targetDir, Path.GetFileName(typeof(App).Assembly.Location) + "*", SearchOption.TopDirectoryOnly))
                             {
                                 Directory.Delete(file, true);
                             }

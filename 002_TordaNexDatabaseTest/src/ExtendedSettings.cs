@@ -167,7 +167,7 @@ namespace TordaNex.DatabaseTest
             // get all SQL server instances from local registry
             try
             {
-                var hklmRoot = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Microsoft SQL Server\Instance Names\SQL");
+                using var hklmRoot = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Microsoft SQL Server\Instance Names\SQL");
                 if (hklmRoot != null)
                 {
                     foreach (var instance in hklmRoot.GetValueNames())
@@ -186,16 +186,22 @@ namespace TordaNex.DatabaseTest
 
             // now, scan for others
             UpdateServerInstancesInProgress = true;
-            // If the scan faults, ts.Result rethrows inside the dispatcher callback, and
-            // UpdateServerInstancesInProgress then stays true.
+            // A failed scan is traced and adds nothing; either way the scan is finished.
             Task.Run(UpdateServerInstancesAsync).ContinueWith((ts) =>
             {
                 // we need to use the dispatcher since the ContinueWith event is called in the Task thread
                 m_dispatcher.InvokeAsync(() =>
                 {
-                    foreach (var instance in ts.Result)
+                    if (ts.IsFaulted)
                     {
-                        m_serverInstances.Add(instance);
+                        Trace.WriteLine("Unable to retrieve SQL server instances: " + ts.Exception.GetBaseException().ReasonMessage());
+                    }
+                    else
+                    {
+                        foreach (var instance in ts.Result)
+                        {
+                            m_serverInstances.Add(instance);
+                        }
                     }
 
                     UpdateServerInstancesInProgress = false;
@@ -320,9 +326,8 @@ namespace TordaNex.DatabaseTest
                                     try
                                     {
                                         var names = new List<string>();
-                                        // rt.Result throws if the query faulted; in that case the
-                                        // generation never completes and this update stays in
-                                        // progress.
+                                        // rt.Result throws if the query faulted; the catch below
+                                        // then completes the generation with an empty list.
                                         while (rt.Result.Read())
                                         {
                                             // A NULL name is stored as an empty string, so the
@@ -339,9 +344,28 @@ namespace TordaNex.DatabaseTest
                                             }, DispatcherPriority.Send);
                                         }
                                     }
+                                    catch (Exception e)
+                                    {
+                                        if (current == m_updateServerDatabases)
+                                        {
+                                            Trace.WriteLine("Unable to get databases from server instance: " + e.GetBaseException().ReasonMessage());
+
+                                            m_dispatcher.InvokeAsync(() => { UpdateServerDatabases(null, current); },
+                                                DispatcherPriority.Send);
+                                        }
+                                    }
                                     finally
                                     {
-                                        rt.Result.Close();
+                                        // A faulted query has no reader to close the connection.
+                                        if (rt.IsFaulted)
+                                        {
+                                            t.Result.Dispose();
+                                        }
+                                        else
+                                        {
+                                            rt.Result.Close();
+                                        }
+
                                         command.Dispose();
                                     }
                                 });
@@ -464,13 +488,16 @@ namespace TordaNex.DatabaseTest
         }
 
         /// <summary>
-        /// A faulted task shows nothing; a null or empty message means the user cancelled and is
-        /// also silent.
+        /// A faulted task shows its error; a null or empty message means the user cancelled and is
+        /// silent.
         /// </summary>
         private void TaskResultMessageHandler(Task<(string Message, bool Success)> t)
         {
             if (t.IsFaulted)
             {
+                var m1 = t.Exception.GetBaseException().ReasonMessage();
+                Trace.WriteLine(m1);
+                MessageBox.ShowMessageBox(m1, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
 
@@ -645,6 +672,7 @@ namespace TordaNex.DatabaseTest
             {
                 var m1 = "SQL error: " + e.ReasonMessage() + ".";
                 Trace.WriteLine(m1);
+                connection.Close();
                 return (m1, false);
             }
 
@@ -655,12 +683,13 @@ namespace TordaNex.DatabaseTest
                 AddExtension = true,
             };
 
-            // On cancel, multi-user access is restored; this runs without a DB_ID check.
+            // On cancel, multi-user access is restored if the database exists.
             if (true != m_dispatcher.Invoke(() => openFileDialog.ShowDialog()))
             {
-                query = "ALTER DATABASE " + QuoteName(Settings.DatabaseName) + " SET MULTI_USER";
+                query = "IF DB_ID(@database) IS NOT NULL ALTER DATABASE " + QuoteName(Settings.DatabaseName) + " SET MULTI_USER";
                 using (var command = new SqlCommand(query, connection))
                 {
+                    command.Parameters.AddWithValue("@database", Settings.DatabaseName ?? string.Empty);
                     command.ExecuteNonQuery();
                 }
 
@@ -672,9 +701,10 @@ namespace TordaNex.DatabaseTest
 
             if (!File.Exists(fileName))
             {
-                query = "ALTER DATABASE " + QuoteName(Settings.DatabaseName) + " SET MULTI_USER";
+                query = "IF DB_ID(@database) IS NOT NULL ALTER DATABASE " + QuoteName(Settings.DatabaseName) + " SET MULTI_USER";
                 using (var command = new SqlCommand(query, connection))
                 {
+                    command.Parameters.AddWithValue("@database", Settings.DatabaseName ?? string.Empty);
                     command.ExecuteNonQuery();
                 }
 
@@ -705,12 +735,20 @@ namespace TordaNex.DatabaseTest
             }
             finally
             {
-                // Runs after success and after failure as well; if this statement throws, it
-                // replaces the result of the restore.
-                query = "ALTER DATABASE " + QuoteName(Settings.DatabaseName) + " SET MULTI_USER";
-                using (var command = new SqlCommand(query, connection))
+                // Runs after success and after failure as well; a failure here is traced and keeps
+                // the result of the restore.
+                try
                 {
-                    command.ExecuteNonQuery();
+                    query = "IF DB_ID(@database) IS NOT NULL ALTER DATABASE " + QuoteName(Settings.DatabaseName) + " SET MULTI_USER";
+                    using (var command = new SqlCommand(query, connection))
+                    {
+                        command.Parameters.AddWithValue("@database", Settings.DatabaseName ?? string.Empty);
+                        command.ExecuteNonQuery();
+                    }
+                }
+                catch (Exception e)
+                {
+                    Trace.WriteLine("Unable to set database " + Settings.DatabaseName + " to multi user: " + e.ReasonMessage() + ".");
                 }
 
                 connection.Close();
