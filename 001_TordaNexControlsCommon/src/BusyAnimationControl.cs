@@ -327,10 +327,12 @@ namespace TordaNex.Controls.Common
         void OnDurationChanged(RoutedPropertyChangedEventArgs<TimeSpan> args)
         {
             // Before Loaded and after Unloaded there is no animation, so only the event is raised.
-            // The next Loaded reads the new Duration anyway.
+            // The next Loaded reads the new Duration anyway. A running animation is a frozen copy,
+            // so the changed one is started again.
             if (m_progressAnimation != null)
             {
                 m_progressAnimation.Duration = args.NewValue;
+                BeginAnimation(ProgressProperty, m_progressAnimation);
             }
 
             // Bubbles DurationChanged with the old and new values to listeners up the tree.

@@ -5,7 +5,7 @@
  * bubbling routed event that carries the old and new values. From construction, InternalForeground
  * follows the button's own Foreground. Once a template holding the RoundedButton content label is
  * applied, it follows that label's Foreground instead. OnApplyTemplate must run before
- * MeasureOverride can size to the content; until then the offered size is returned as it is.
+ * MeasureOverride can size to the content; until then the template is measured as any control's is.
  */
 using System.Windows;
 using System.Windows.Controls;
@@ -41,7 +41,7 @@ namespace TordaNex.Controls.Common
                 typeof(CircularButton),
                 new FrameworkPropertyMetadata(
                     0.0,
-                    FrameworkPropertyMetadataOptions.AffectsRender,
+                    FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsRender,
                     OnIndentChanged));
 
         public static readonly RoutedEvent IndentChangedEvent =
@@ -139,8 +139,8 @@ namespace TordaNex.Controls.Common
                 availableSize = new Size(diameter, diameter);
             }
 
-            // Without a content grid, the offered size passes back unchanged.
-            return availableSize;
+            // Without a content grid, the template is measured as any control's is.
+            return PART_contentGrid != null ? availableSize : base.MeasureOverride(availableSize);
         }
         #endregion
 

@@ -16,8 +16,8 @@ namespace TordaNex.Controls.Common;
 public class CircularRadioButton : RadioButton
 {
 	/// <summary>
-	/// Filled from the template's "ContentGrid" part. When it is null, MeasureOverride returns the
-	/// available size unchanged.
+	/// Filled from the template's "ContentGrid" part. When it is null, MeasureOverride measures the
+	/// template as any control does.
 	/// </summary>
 	private Grid PART_contentGrid;
 	
@@ -32,7 +32,7 @@ public class CircularRadioButton : RadioButton
 		typeof(CircularRadioButton),
 		new FrameworkPropertyMetadata(
 			0.0d,
-			FrameworkPropertyMetadataOptions.AffectsRender,
+			FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsRender,
 			OnIndentChanged));
 
 	/// <summary>
@@ -163,9 +163,9 @@ public class CircularRadioButton : RadioButton
 			availableSize = new(width, width);
 		}
 
-		// When no content grid exists, the incoming size is returned as is. It may be infinite
-		// when the parent does not constrain it.
-		return availableSize;
+		// When no content grid exists, the template is measured as any control's is, since the
+		// incoming size may be infinite when the parent does not constrain it.
+		return PART_contentGrid is not null ? availableSize : base.MeasureOverride(availableSize);
 	}
 
 	#endregion
@@ -190,7 +190,7 @@ public class CircularRadioButton : RadioButton
 	public static readonly RoutedEvent BevelChangedEvent = EventManager.RegisterRoutedEvent(
 		nameof(BevelChanged),
 		RoutingStrategy.Bubble,
-		typeof(RoutedPropertyChangedEventHandler<Brush>),
+		typeof(RoutedPropertyChangedEventHandler<double>),
 		typeof(CircularRadioButton));
 
 	/// <summary>
@@ -205,16 +205,12 @@ public class CircularRadioButton : RadioButton
 	/// <summary>
 	/// Occurs when the <see cref="Bevel" /> property is changed.
 	/// </summary>
-	public event RoutedPropertyChangedEventHandler<Brush> BevelChanged
+	public event RoutedPropertyChangedEventHandler<double> BevelChanged
 	{
 		add => AddHandler(BevelChangedEvent, value);
 		remove => RemoveHandler(BevelChangedEvent, value);
 	}
 
-	/// <summary>
-	/// The args are typed for double while BevelChanged declares a Brush handler. Handlers must
-	/// match what is actually raised.
-	/// </summary>
 	private static void OnBevelChanged(DependencyObject d, DependencyPropertyChangedEventArgs args)
 	{
 		var control = (CircularRadioButton)d;

@@ -16,8 +16,8 @@ public class CircularToggleButton : ToggleButton
 {
 	/// <summary>
 	/// Set in OnApplyTemplate from the template part named "ContentGrid". It stays null when there
-	/// is no template or the part is not a Grid, and measuring then falls back to the available
-	/// size.
+	/// is no template or the part is not a Grid, and measuring then measures the template as any
+	/// control does.
 	/// </summary>
 	private Grid PART_contentGrid;
 	
@@ -32,7 +32,7 @@ public class CircularToggleButton : ToggleButton
 		typeof(CircularToggleButton),
 		new FrameworkPropertyMetadata(
 			0.0d,
-			FrameworkPropertyMetadataOptions.AffectsRender,
+			FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsRender,
 			OnIndentChanged));
 
 	/// <summary>
@@ -162,9 +162,9 @@ public class CircularToggleButton : ToggleButton
 			availableSize = new(width, width);
 		}
 
-		// Without the grid, the available size is returned unchanged. Under an unconstrained
-		// parent this can be infinity, which WPF does not accept as a desired size.
-		return availableSize;
+		// Without the grid, the template is measured as any control's is, since the available
+		// size can be infinite under an unconstrained parent.
+		return PART_contentGrid is not null ? availableSize : base.MeasureOverride(availableSize);
 	}
 
 	#endregion
@@ -189,7 +189,7 @@ public class CircularToggleButton : ToggleButton
 	public static readonly RoutedEvent BevelChangedEvent = EventManager.RegisterRoutedEvent(
 		nameof(BevelChanged),
 		RoutingStrategy.Bubble,
-		typeof(RoutedPropertyChangedEventHandler<Brush>),
+		typeof(RoutedPropertyChangedEventHandler<double>),
 		typeof(CircularToggleButton));
 
 	/// <summary>
@@ -204,16 +204,12 @@ public class CircularToggleButton : ToggleButton
 	/// <summary>
 	/// Occurs when the <see cref="Bevel" /> property is changed.
 	/// </summary>
-	public event RoutedPropertyChangedEventHandler<Brush> BevelChanged
+	public event RoutedPropertyChangedEventHandler<double> BevelChanged
 	{
 		add => AddHandler(BevelChangedEvent, value);
 		remove => RemoveHandler(BevelChangedEvent, value);
 	}
 
-	/// <summary>
-	/// Raises BevelChanged with double args even though the event is declared with a Brush handler
-	/// type.
-	/// </summary>
 	private static void OnBevelChanged(DependencyObject d, DependencyPropertyChangedEventArgs args)
 	{
 		var control = (CircularToggleButton)d;

@@ -115,15 +115,15 @@ namespace TordaNex.Controls.Common
                         return templateParent;
                     }
 
-                    // Casting to FrameworkElement makes a non-FrameworkElement parent throw rather
-                    // than be skipped.
-                    return FindTemplatedParentByVisualParent<T>((FrameworkElement)VisualTreeHelper.GetParent(frameworkElement));
+                    return FindTemplatedParentByVisualParent<T>(VisualTreeHelper.GetParent(frameworkElement));
                 }
 
                 return null;
             }
 
-            return FindTemplatedParentByVisualParent<T>((FrameworkElement)VisualTreeHelper.GetParent(depObject));
+            // Text elements such as a Run or a Hyperlink are no visuals; their logical parent leads
+            // back into the visual tree.
+            return FindTemplatedParentByVisualParent<T>(depObject is ContentElement ? LogicalTreeHelper.GetParent(depObject) : VisualTreeHelper.GetParent(depObject));
         }
 
         private static void OnDataGridPreviewMouseLeftButtonDownNoRange(object sender, MouseButtonEventArgs e)

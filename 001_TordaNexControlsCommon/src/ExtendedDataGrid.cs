@@ -30,11 +30,15 @@ namespace TordaNex.Controls.Common
 
         private void ExtendedDataGrid_CopyingRowClipboardContent(object sender, DataGridRowClipboardEventArgs e)
         {
-            // Takes the cell at the current column's display index before clearing, leaving a
-            // single cell as the row's clipboard content.
-            DataGridClipboardCellContent content = e.ClipboardRowContent[this.CurrentCell.Column.DisplayIndex];
+            // Takes the row's cell of the current column before clearing, leaving that single cell
+            // as the row's clipboard content; a row without it (or no current cell) copies nothing.
+            var column = this.CurrentCell.Column;
+            DataGridClipboardCellContent content = e.ClipboardRowContent.FirstOrDefault(c => c.Column == column);
             e.ClipboardRowContent.Clear();
-            e.ClipboardRowContent.Add(content);
+            if (column != null && content.Column == column)
+            {
+                e.ClipboardRowContent.Add(content);
+            }
         }
 
         private static void ColumnInfoChangedCallback(

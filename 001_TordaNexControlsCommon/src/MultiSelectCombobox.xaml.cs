@@ -295,7 +295,7 @@ namespace TordaNex.Controls.Common
 					// Matching is by item text and ignores case, so the list ["a"] ticks a node
 					// whose item prints as "A". Nodes with no matching string are unticked, and an
 					// empty SelectedItems unticks them all.
-					if (TordaNex.Utilities.Common.Collections.XIEnumerable.IsNullOrEmpty(this.SelectedItems) == false && this.SelectedItems.Any(s => s.Equals(node.Item.ToString(), StringComparison.OrdinalIgnoreCase)))
+					if (TordaNex.Utilities.Common.Collections.XIEnumerable.IsNullOrEmpty(this.SelectedItems) == false && this.SelectedItems.Any(s => s != null && s.Equals(node.Item.ToString(), StringComparison.OrdinalIgnoreCase)))
 					{
 						node.IsSelected = true;
 					}

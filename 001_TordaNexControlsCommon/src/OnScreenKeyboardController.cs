@@ -38,8 +38,8 @@ namespace TordaNex.Controls.Common {
                         XThread.DoInThread(
                             StopScreenKeyboardInThread,
                             "StopScreenKeyboardThread");
-                        // Cleared right after the worker is handed off; the worker checks the flag
-                        // on each pass, so a new ShowKeyboard can stop it partway.
+                        // DoInThread waits for the worker, so this clears the flag once it is done;
+                        // meanwhile a new ShowKeyboard can clear it to stop the worker partway.
                         m_isKillingProc = false;
                     }));
             return true;
@@ -196,13 +196,21 @@ namespace TordaNex.Controls.Common {
                     starterProc.StartInfo = startInfo;
                     starterProc.Start();
 
-                    // Waits without a limit until a keyboard process with a window shows up. If it
-                    // never starts, this worker thread polls forever.
+                    // Waits until a keyboard process with a window shows up, and gives up with an
+                    // error after OskStartTimeout.
+                    var waited = Stopwatch.StartNew();
                     while ((procs = Process.GetProcessesByName(OskProcessName).Where(HasMainWindow).ToArray()).Length == 0) {
+                        if (waited.Elapsed > OskStartTimeout) {
+                            throw new TimeoutException("The on-screen keyboard did not start.");
+                        }
                         Thread.Sleep(100);
                     }
                     Process osk = procs[0];
-                    starterProc.Kill();
+                    // The command shell usually has exited by now, once it started the keyboard.
+                    if (!starterProc.HasExited) {
+                        starterProc.Kill();
+                    }
+                    starterProc.Dispose();
                     osk.EnableRaisingEvents = true;
                     // Clears m_proc only if it still refers to this process, so a later keyboard
                     // is not cleared by an old one exiting.
@@ -242,9 +250,6 @@ namespace TordaNex.Controls.Common {
             if ((r.Width <= 0) || (r.Height <= 0)) {
                 return;
             }
-            // Moves only the rectangle's left edge, which makes the measured width 100 smaller.
-            // For example, a 600 px wide keyboard is placed and sized as 500 wide.
-            r.Left += 100;
             Size screenSize = Win32Helper.ScreenSize;
             double newLeft = screenBounds.X + screenBounds.Width / 2 - r.Width / 2d;
             // Clamped horizontally to the combined screen width and then to 0, so a keyboard wider
@@ -277,15 +282,17 @@ namespace TordaNex.Controls.Common {
             }
             public static Size ScreenSize {
                 get {
-                    double height = SystemParameters.MaximizedPrimaryScreenHeight;
+                    // In pixels, as the field's bounds and the window rectangle are.
+                    double height = NativeMethods.GetSystemMetrics(NativeMethods.SM_CYMAXIMIZED);
+                    double screenWidth = NativeMethods.GetSystemMetrics(NativeMethods.SM_CXSCREEN);
                     // Estimates how many screens sit side by side from the largest window width
                     // allowed. For example, 3840 / 1920 gives 2, with a minimum of 1. It assumes
                     // screens of equal width in one row.
                     int screenCount = Math.Max(
                         1,
-                        (int)(Math.Round(SystemParameters.MaximumWindowTrackWidth / SystemParameters.PrimaryScreenWidth))
+                        (int)(Math.Round(NativeMethods.GetSystemMetrics(NativeMethods.SM_CXMAXTRACK) / screenWidth))
                     );
-                    return new Size(screenCount * SystemParameters.PrimaryScreenWidth, height);
+                    return new Size(screenCount * screenWidth, height);
                 }
             }
             /// <summary>Gets the location of a WPF element relative to the physical screen.</summary>
@@ -346,6 +353,12 @@ namespace TordaNex.Controls.Common {
             [DllImport("user32.dll", EntryPoint = "MoveWindow")]
             [SuppressUnmanagedCodeSecurity]
             public static extern bool MoveWindow(IntPtr hWnd, int x, int y, int nWidth, int nHeight, bool bRepaint);
+            [DllImport("user32.dll")]
+            [SuppressUnmanagedCodeSecurity]
+            public static extern int GetSystemMetrics(int nIndex);
+            public const int SM_CXSCREEN = 0;
+            public const int SM_CXMAXTRACK = 59;
+            public const int SM_CYMAXIMIZED = 62;
             [StructLayout(LayoutKind.Sequential)]
             public class POINT {
                 public int x;
@@ -388,5 +401,6 @@ namespace TordaNex.Controls.Common {
 
         private const string OskProcessName = "osk";
         private const string OskProcessFileName = "osk.exe";
+        private static readonly TimeSpan OskStartTimeout = TimeSpan.FromSeconds(10);
     }
 }

@@ -482,28 +482,32 @@ namespace TordaNex.Controls.Common
         public RectangleResizeCenterMode CenterMode
         {
             get { return (RectangleResizeCenterMode)GetValue(CenterModeProperty); }
-            // The CLR setter also toggles the thumbs' Visibility, but a binding, style or direct
-            // SetValue skips this step; SetGeometry reads CenterMode and picks the child itself.
-            set 
-            { 
-                SetValue(CenterModeProperty, value);
-                if (value == RectangleResizeCenterMode.Centered)
-                {
-                    this.PART_centerCentered.Visibility = Visibility.Visible;
-                    this.PART_centerFill.Visibility = Visibility.Collapsed;
-                }
-                else
-                {
-                    this.PART_centerFill.Visibility = Visibility.Visible;
-                    this.PART_centerCentered.Visibility = Visibility.Collapsed;
-                }
-            }
+            set { SetValue(CenterModeProperty, value); }
         }
 
         public static readonly DependencyProperty CenterModeProperty =
             DependencyProperty.Register("CenterMode", typeof (RectangleResizeCenterMode), typeof (ResizableRectangle),
                                         new FrameworkPropertyMetadata(
-                                                RectangleResizeCenterMode.Fill));
+                                                RectangleResizeCenterMode.Fill, OnCenterModeChanged));
+
+        /// <summary>
+        /// Every change, through the property, a binding, a style or SetValue, toggles the thumbs'
+        /// Visibility; SetGeometry reads CenterMode and picks the child itself.
+        /// </summary>
+        private static void OnCenterModeChanged( DependencyObject d, DependencyPropertyChangedEventArgs args )
+        {
+            var src = (ResizableRectangle) d;
+            if ((RectangleResizeCenterMode) args.NewValue == RectangleResizeCenterMode.Centered)
+            {
+                src.PART_centerCentered.Visibility = Visibility.Visible;
+                src.PART_centerFill.Visibility = Visibility.Collapsed;
+            }
+            else
+            {
+                src.PART_centerFill.Visibility = Visibility.Visible;
+                src.PART_centerCentered.Visibility = Visibility.Collapsed;
+            }
+        }
 
         /// <summary>
         /// All handles share one frozen brush; the 10-unit stroke gives the thin edge lines a wide

@@ -139,7 +139,7 @@ public class RoundedRadioButton : RadioButton
 	public static readonly RoutedEvent BevelChangedEvent = EventManager.RegisterRoutedEvent(
 		nameof(BevelChanged),
 		RoutingStrategy.Bubble,
-		typeof(RoutedPropertyChangedEventHandler<Brush>),
+		typeof(RoutedPropertyChangedEventHandler<double>),
 		typeof(RoundedRadioButton));
 
 	/// <summary>
@@ -154,16 +154,12 @@ public class RoundedRadioButton : RadioButton
 	/// <summary>
 	/// Occurs when the <see cref="Bevel" /> property is changed.
 	/// </summary>
-	public event RoutedPropertyChangedEventHandler<Brush> BevelChanged
+	public event RoutedPropertyChangedEventHandler<double> BevelChanged
 	{
 		add => AddHandler(BevelChangedEvent, value);
 		remove => RemoveHandler(BevelChangedEvent, value);
 	}
 
-	/// <summary>
-	/// The event is registered and exposed with a Brush handler type, but the args built here are
-	/// typed for double. A handler's cast must match the args actually raised.
-	/// </summary>
 	private static void OnBevelChanged(DependencyObject d, DependencyPropertyChangedEventArgs args)
 	{
 		var control = (RoundedRadioButton)d;

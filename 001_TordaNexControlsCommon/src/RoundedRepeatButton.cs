@@ -84,7 +84,7 @@ public class RoundedRepeatButton : RepeatButton
 	public static readonly RoutedEvent BevelChangedEvent = EventManager.RegisterRoutedEvent(
 		nameof(BevelChanged),
 		RoutingStrategy.Bubble,
-		typeof(RoutedPropertyChangedEventHandler<Brush>),
+		typeof(RoutedPropertyChangedEventHandler<double>),
 		typeof(RoundedRepeatButton));
 
 	/// <summary>
@@ -99,16 +99,12 @@ public class RoundedRepeatButton : RepeatButton
 	/// <summary>
 	/// Occurs when the <see cref="Bevel" /> property is changed.
 	/// </summary>
-	public event RoutedPropertyChangedEventHandler<Brush> BevelChanged
+	public event RoutedPropertyChangedEventHandler<double> BevelChanged
 	{
 		add => AddHandler(BevelChangedEvent, value);
 		remove => RemoveHandler(BevelChangedEvent, value);
 	}
 
-	/// <summary>
-	/// The routed args are typed for double while BevelChanged declares a Brush handler. Keep
-	/// handlers consistent with the args actually raised.
-	/// </summary>
 	private static void OnBevelChanged(DependencyObject d, DependencyPropertyChangedEventArgs args)
 	{
 		var control = (RoundedRepeatButton)d;

@@ -98,12 +98,9 @@ namespace TordaNex.Controls.Common
             set { SetValue(BevelProperty, value); }
         }
 
-        /// <summary>
-        /// Registered with a Brush handler type while the raised arguments carry doubles.
-        /// </summary>
-        public static readonly RoutedEvent BevelChangedEvent = EventManager.RegisterRoutedEvent("BevelChanged", RoutingStrategy.Bubble, typeof(RoutedPropertyChangedEventHandler<Brush>), typeof(RoundedToggleButton));
+        public static readonly RoutedEvent BevelChangedEvent = EventManager.RegisterRoutedEvent("BevelChanged", RoutingStrategy.Bubble, typeof(RoutedPropertyChangedEventHandler<double>), typeof(RoundedToggleButton));
 
-        public event RoutedPropertyChangedEventHandler<Brush> BevelChanged
+        public event RoutedPropertyChangedEventHandler<double> BevelChanged
         {
             add { AddHandler(BevelChangedEvent, value); }
             remove { RemoveHandler(BevelChangedEvent, value); }

@@ -34,9 +34,9 @@ namespace TordaNex.Controls.Common
         internal void UnregisterMember(UIElement element, bool eval)
         {
             m_elements.Remove(element);
+            DependencyPropertyDescriptor.FromProperty(UIElement.VisibilityProperty, element.GetType()).RemoveValueChanged(element, OnElementVisibilityChanged);
             if (eval)
             {
-                DependencyPropertyDescriptor.FromProperty(UIElement.VisibilityProperty, element.GetType()).RemoveValueChanged(element, OnElementVisibilityChanged);
                 XVisibilityGroup.SetVisibilityGroupRole(element, VisibilityGroupRole.Unset);
                 EvaluateMembers();
             }

@@ -75,15 +75,14 @@ namespace TordaNex.Controls.Common.Commands
             RelayCommandBase? c = obj as RelayCommandBase;
             if (c == null)
                 return false;
-            // Compares only the delegates' methods, not their targets. Lambdas that capture
-            // different state can therefore compare equal.
-            return (m_execute.Method == c.m_execute.Method) && (m_canExecute!.Method == c.m_canExecute!.Method);
+            // Compares the delegates with their targets, so wrappers around different user
+            // delegates differ.
+            return Equals(m_execute, c.m_execute) && Equals(m_canExecute, c.m_canExecute);
         }
         public override int GetHashCode()
         {
-            // The hash is reference-based, so commands that are equal can still have different
-            // hashes.
-            return base.GetHashCode();
+            // Equal delegates give equal hashes, so equal commands do too.
+            return m_execute.GetHashCode();
         }
     }
 }
