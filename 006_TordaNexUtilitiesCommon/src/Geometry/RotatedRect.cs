@@ -641,9 +641,10 @@ namespace TordaNex.Utilities.Common.Geometry
       if (IsEmpty)
         return null;
 
-      // An axis-aligned rectangle at A with the absolute Width and Height, rotated about A by the
-      // stored angle. An empty rectangle gives null.
-      return new RectangleGeometry(new Rect(A, new Size(Width, Height)), 0, 0, new RotateTransform(RotationAngleDegree, this.m_anchor.X, this.m_anchor.Y));
+      // An axis-aligned rectangle at A with the absolute Width and Height, on the side of a
+      // negative height above A, rotated about A by the stored angle. An empty rectangle gives
+      // null.
+      return new RectangleGeometry(new Rect(new Point(A.X, A.Y + System.Math.Min(0, m_height)), new Size(Width, Height)), 0, 0, new RotateTransform(RotationAngleDegree, this.m_anchor.X, this.m_anchor.Y));
     }
 
     #endregion APIs
