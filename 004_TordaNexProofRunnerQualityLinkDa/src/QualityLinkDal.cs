@@ -912,12 +912,7 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
 
             foreach (var mark in syncMarks)
             {
-                var laneSection = section.LaneSections.SingleOrDefault(l => l.LaneIndex == mark.LaneIndex);
-                if (laneSection == null)
-                {
-                    return false;
-                }
-
+                var laneSection = section.LaneSections.Single(l => l.LaneIndex == mark.LaneIndex);
                 var syncMark = new QualityLink.Dal.SyncMark() { LaneSectionId = laneSection.Id, Content = mark.Content };
                 laneSection.SyncMarks.Add(syncMark);
             }
