@@ -1,5 +1,3 @@
-using System;
-
 namespace TordaNex.ProofRunner.QualityLink.Dal
 {
     /// <summary>

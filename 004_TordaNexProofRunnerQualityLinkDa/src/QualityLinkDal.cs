@@ -347,13 +347,13 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
                 articleId = article.Id;
             }
 
-            var orderId = Guid.NewGuid(); var now = DateTime.UtcNow;
+            var orderId = Guid.NewGuid();
             var order = new OrderData
             {
                 Id = orderId,
                 OrderIdentifier = orderIdentifier,
                 ArticleId = articleId,
-                CreationDate = now,
+                CreationDate = DateTime.UtcNow,
                 NoOfItemsToProduce = noOfItemsToProduce,
             };
 
@@ -381,15 +381,15 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
             // SectionNumber is one-based, counted from the existing sections of the order. For
             // three existing sections the new one gets 4. The count and the insert are separate
             // statements.
-            var sections = this.Ctx.Sections.Count(s => s.OrderDataId == orderId);
-            sections++;
+            var sectionNumber = this.Ctx.Sections.Count(s => s.OrderDataId == orderId);
+            sectionNumber++;
 
             var section = new Section
             {
                 Id = sectionId,
                 OrderDataId = orderId,
                 SectionIdentifier = sectionIdentifier,
-                SectionNumber = sections,
+                SectionNumber = sectionNumber,
                 ISRFilename = isrFilename
             };
 
@@ -445,8 +445,7 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
                 return false;
             }
 
-            // StatusTypeId 0 is written as a raw number rather than through StatusID.
-            var laneSection = new LaneSection { SectionId = sectionId, LaneIndex = laneIndex, StatusTypeId = 0 };
+            var laneSection = new LaneSection { SectionId = sectionId, LaneIndex = laneIndex, StatusTypeId = (int)StatusID.REGISTERED };
             section.LaneSections.Add(laneSection);
             return this.Ctx.SaveChanges() == 1;
         }
@@ -821,8 +820,7 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
             }
 
             section.Archived = true;
-            var changes = this.Ctx.SaveChanges();
-            return changes == 1;
+            return this.Ctx.SaveChanges() == 1;
         }
 
         public bool Recover(Guid sectionId)
@@ -839,8 +837,7 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
             }
 
             section.Archived = false;
-            var changes = this.Ctx.SaveChanges();
-            return changes == 1;
+            return this.Ctx.SaveChanges() == 1;
         }
 
         public bool EditSyncMarks(Guid sectionId, IList<Types.SyncMark> syncMarks)
@@ -863,9 +860,9 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
 
         }
 
-        private bool EditBarcode(Guid sectionId, int la, string barcode)
+        private bool EditBarcode(Guid sectionId, int laneIndex, string barcode)
         {
-            var laneSection = this.Ctx.LaneSections.SingleOrDefault(l => l.SectionId == sectionId && l.LaneIndex == la);
+            var laneSection = this.Ctx.LaneSections.SingleOrDefault(l => l.SectionId == sectionId && l.LaneIndex == laneIndex);
             if (laneSection == null)
             {
                 return false;
@@ -1070,7 +1067,7 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
                                    ? null
                                    : new Regex(GetRegExString(order), RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
-            var orders = sections.Select(sec => new
+            return sections.Select(sec => new
             {
                 Id = sec.Id,
                 Article = sec.OrderData.Article.ArticleNumber,
@@ -1108,7 +1105,7 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
                 {
                     return false;
                 }
-                switch ((StatusID)r.Status)
+                switch (r.Status)
                 {
                     case StatusID.TRASHED:
                         return trash;
@@ -1125,7 +1122,6 @@ namespace TordaNex.ProofRunner.QualityLink.Dal
                         return true;
                 }
             }).ToList();
-            return orders;
         }
     }
 }

@@ -12,10 +12,10 @@ namespace TordaNex.ProofRunner.QualityLink.Dal.Models
 
         }
 
-        public DalOrderIdentity(Guid orderId, string orderIdentfier)
+        public DalOrderIdentity(Guid orderId, string orderIdentifier)
         {
             OrderId = orderId;
-            OrderIdentifier = orderIdentfier;
+            OrderIdentifier = orderIdentifier;
         }
 
         public static bool operator ==(DalOrderIdentity order1, DalOrderIdentity order2)

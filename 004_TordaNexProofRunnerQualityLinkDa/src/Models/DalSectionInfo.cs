@@ -1,6 +1,4 @@
 using System;
-using Dal = TordaNex.ProofRunner.QualityLink.Dal;
-
 
 namespace TordaNex.ProofRunner.QualityLink.Dal.Models
 {
