@@ -71,8 +71,7 @@ namespace TordaNex.ProofRunner.QualityLink.Types
         {
             if (obj is OrderIdentifier identifier)
             {
-                var other = identifier;
-                return this.Equals(other);
+                return this.Equals(identifier);
             }
 
             return false;
