@@ -61,7 +61,7 @@ namespace TordaNex.Utilities.Serialization.Binary
    }
 
 
-   /// <summary>Attribute for marking an object's fielf to be NOT serialized ("serialization ID ommision attribute").</summary>
+   /// <summary>Attribute for marking an object's field to be NOT serialized ("serialization ID omission attribute").</summary>
    [AttributeUsage(AttributeTargets.Field, Inherited = false), ComVisible(true)]
    public class NoSerAttribute : Attribute
    {

@@ -1,9 +1,7 @@
-using System.Security.Permissions;
-
 namespace TordaNex.Utilities.Serialization.Binary
 {
    /// <summary>
-   // For any custom behavior during VTS serialization. Hand over an instance of this via 'StreamingContext.Context'.
+   /// For any custom behavior during VTS serialization. Hand over an instance of this via 'StreamingContext.Context'.
    /// </summary>
    public sealed class SerContext
    {

@@ -58,7 +58,7 @@ namespace TordaNex.Utilities.Serialization.Binary
 
 
       /// <summary>
-      /// Adds the fields as determined by SerFldsFromObj()# as key-value-pairs, where the key is the index into the 'fields array'
+      /// Adds the fields as determined by SerFldsFromObj() as key-value-pairs, where the key is the index into the 'fields array'
       /// and the value is those field's value.
       /// </summary>
       public static void SerializeVts(this SerializationInfo me, StreamingContext context, object srcObj, int version)
@@ -90,9 +90,9 @@ namespace TordaNex.Utilities.Serialization.Binary
       public static Func<int, FldSerLinks, object> DefaultFieldValueExtractor { get; } = DefaultExtractFieldValue;
 
 
-      public static FldSerLinks DeserializeVts(this SerializationInfo me, StreamingContext context, object trgObj, Func<int, FldSerLinks, object> fieldUpgrader)
+      public static FldSerLinks DeserializeVts(this SerializationInfo me, StreamingContext context, object trgObj, Func<int, FldSerLinks, object> fieldValueExtractor)
       {
-         return DeserializeVts(me, context, trgObj, fieldUpgrader, typeof(SerAttribute), typeof(NoSerAttribute));
+         return DeserializeVts(me, context, trgObj, fieldValueExtractor, typeof(SerAttribute), typeof(NoSerAttribute));
       }
 
 
