@@ -66,16 +66,15 @@ namespace TordaNex.DatabaseTest
                             var targetDir = Path.Combine(
                                 Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
                                 "TordaNex_GmbH");
-                            foreach (var file in Directory.GetDirectories(targetDir, Path.GetFileName(typeof(App).Assembly.Location) + "*", SearchOption.TopDirectoryOnly))
+                            foreach (var directory in Directory.GetDirectories(targetDir, Path.GetFileName(typeof(App).Assembly.Location) + "*", SearchOption.TopDirectoryOnly))
                             {
-                                Directory.Delete(file, true);
+                                Directory.Delete(directory, true);
                             }
                         }
                     }
                     catch (System.Exception ex2)
                     {
-                        var msg2 = ex2.Message;
-                        ExtendedTordaNexMessageBox.ShowMessageBox(msg2, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                        ExtendedTordaNexMessageBox.ShowMessageBox(ex2.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                     }
 
                     // Restarts the app with each original argument quoted; the first entry of

@@ -36,7 +36,7 @@ namespace TordaNex.DatabaseTest
         /// </summary>
         private static ExtendedSettings s_default;
         private readonly Dispatcher m_dispatcher;
-        private bool m_ShowUserPw;
+        private bool m_showUserPw;
         private ObservableCollection<string> m_products;
         private ObservableCollection<string> m_serverInstances;
         private bool m_updateServerInstancesInProgress;
@@ -59,13 +59,13 @@ namespace TordaNex.DatabaseTest
             }
         }
 
-        public ExtendedSettings(Settings settings, Dispatcher d)
+        public ExtendedSettings(Settings settings, Dispatcher dispatcher)
         {
             Settings = settings;
             Settings.PropertyChanged += SettingsOnPropertyChanged;
             // A null dispatcher falls back to the current thread's, so this must be constructed on
             // the UI thread for the marshalled updates to reach the UI.
-            m_dispatcher = d ?? Dispatcher.CurrentDispatcher;
+            m_dispatcher = dispatcher ?? Dispatcher.CurrentDispatcher;
             m_serverDatabases = new ObservableCollection<string>();
             // The first database load runs before the commands exist; it only raises notifications
             // and starts a background task, so the order is harmless.
@@ -107,10 +107,10 @@ namespace TordaNex.DatabaseTest
 
         public bool ShowUserPw
         {
-            get => m_ShowUserPw;
+            get => m_showUserPw;
             set
             {
-                m_ShowUserPw = value;
+                m_showUserPw = value;
                 OnPropertyChanged(nameof(ShowUserPw));
             }
         }
@@ -187,7 +187,7 @@ namespace TordaNex.DatabaseTest
             // now, scan for others
             UpdateServerInstancesInProgress = true;
             // A failed scan is traced and adds nothing; either way the scan is finished.
-            Task.Run(UpdateServerInstancesAsync).ContinueWith((ts) =>
+            Task.Run(ScanServerInstances).ContinueWith((ts) =>
             {
                 // we need to use the dispatcher since the ContinueWith event is called in the Task thread
                 m_dispatcher.InvokeAsync(() =>
@@ -210,10 +210,10 @@ namespace TordaNex.DatabaseTest
         }
 
         /// <summary>
-        /// Runs on a pool thread despite the name; it is synchronous and returns a plain list, and
-        /// the network browse can take several seconds.
+        /// Runs on a pool thread; it is synchronous and returns a plain list, and the network
+        /// browse can take several seconds.
         /// </summary>
-        private IList<string> UpdateServerInstancesAsync()
+        private IList<string> ScanServerInstances()
         {
             var sources = SqlDataSourceEnumerator.Instance.GetDataSources();
             var list = new List<string>(sources.Rows.Count);
@@ -439,7 +439,7 @@ namespace TordaNex.DatabaseTest
         /// <summary>
         /// In progress means the latest generation started has not been applied yet.
         /// </summary>
-        public bool ServerDatabaseUpdateInProgress => !(m_updateServerDatabases == m_updateServerDatabasesCompleted);
+        public bool ServerDatabaseUpdateInProgress => m_updateServerDatabases != m_updateServerDatabasesCompleted;
 
         public bool ServerDatabaseUpdateFinished => !ServerDatabaseUpdateInProgress;
 
@@ -495,9 +495,9 @@ namespace TordaNex.DatabaseTest
         {
             if (t.IsFaulted)
             {
-                var m1 = t.Exception.GetBaseException().ReasonMessage();
-                Trace.WriteLine(m1);
-                MessageBox.ShowMessageBox(m1, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                var message = t.Exception.GetBaseException().ReasonMessage();
+                Trace.WriteLine(message);
+                MessageBox.ShowMessageBox(message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
 
@@ -507,7 +507,7 @@ namespace TordaNex.DatabaseTest
                 return;
             }
 
-            if (t.Result.Success)
+            if (result.Success)
             {
                 MessageBox.ShowMessageBox(result.Message, "Success", MessageBoxButton.OK, MessageBoxImage.Information);
             }
@@ -537,9 +537,9 @@ namespace TordaNex.DatabaseTest
             }
             catch (Exception e)
             {
-                var m1 = "Unable to open connection to server instance: " + e.ReasonMessage();
-                Trace.WriteLine(m1);
-                return (m1, false);
+                var message = "Unable to open connection to server instance: " + e.ReasonMessage();
+                Trace.WriteLine(message);
+                return (message, false);
             }
 
             var saveFileDialog = new SaveFileDialog()
@@ -582,15 +582,15 @@ namespace TordaNex.DatabaseTest
                     command.ExecuteNonQuery();
                 }
 
-                var m1 = "Backup of database " + Settings.DatabaseName + " to file " + fileName + " is finished.";
-                Trace.WriteLine(m1);
-                return (m1, true);
+                var message = "Backup of database " + Settings.DatabaseName + " to file " + fileName + " is finished.";
+                Trace.WriteLine(message);
+                return (message, true);
             }
             catch (Exception e)
             {
-                var m1 = "Unable to backup database " + Settings.DatabaseName + " to file " + fileName + ": " + e.ReasonMessage() + ".";
-                Trace.WriteLine(m1);
-                return (m1, false);
+                var message = "Unable to backup database " + Settings.DatabaseName + " to file " + fileName + ": " + e.ReasonMessage() + ".";
+                Trace.WriteLine(message);
+                return (message, false);
             }
             finally
             {
@@ -652,9 +652,9 @@ namespace TordaNex.DatabaseTest
             }
             catch (Exception e)
             {
-                var m1 = "Unable to open connection to server instance: " + e.ReasonMessage() + ".";
-                Trace.WriteLine(m1);
-                return (m1, false);
+                var message = "Unable to open connection to server instance: " + e.ReasonMessage() + ".";
+                Trace.WriteLine(message);
+                return (message, false);
             }
 
             // DB_ID guards the ALTER when the database does not exist yet; the name cannot be
@@ -670,10 +670,10 @@ namespace TordaNex.DatabaseTest
             }
             catch (Exception e)
             {
-                var m1 = "SQL error: " + e.ReasonMessage() + ".";
-                Trace.WriteLine(m1);
+                var message = "SQL error: " + e.ReasonMessage() + ".";
+                Trace.WriteLine(message);
                 connection.Close();
-                return (m1, false);
+                return (message, false);
             }
 
             var openFileDialog = new OpenFileDialog()
@@ -723,15 +723,15 @@ namespace TordaNex.DatabaseTest
                     command.ExecuteNonQuery();
                 }
 
-                var m1 = "Restore of the database " + Settings.DatabaseName + " from " + fileName + " finished successfully.";
-                Trace.WriteLine(m1);
-                return (m1, true);
+                var message = "Restore of the database " + Settings.DatabaseName + " from " + fileName + " finished successfully.";
+                Trace.WriteLine(message);
+                return (message, true);
             }
             catch (Exception e)
             {
-                var m1 = "Unable to restore database " + Settings.DatabaseName + " from file " + fileName + ": " + e.ReasonMessage() + ".";
-                Trace.WriteLine(m1);
-                return (m1, false);
+                var message = "Unable to restore database " + Settings.DatabaseName + " from file " + fileName + ": " + e.ReasonMessage() + ".";
+                Trace.WriteLine(message);
+                return (message, false);
             }
             finally
             {
