@@ -115,7 +115,7 @@ namespace TordaNex.Utilities.Localization
                     {
                         // Languages count as supported even if only one element has a value for
                         // them.
-                        m_supportedCultures.Add(pair.Item1); //languages count as supported, even if only one element is set
+                        m_supportedCultures.Add(pair.Item1);
                     }
                 }
                 return m_supportedCultures;
@@ -131,12 +131,12 @@ namespace TordaNex.Utilities.Localization
             var toRet = new List<Tuple<CultureInfo, bool>>();
 
             var partCounts = new Dictionary<string, int>();
-            var placesInfos = FileBasedLocalizerElement.GetLanguageProperties();
+            var languageProperties = FileBasedLocalizerElement.GetLanguageProperties();
             lock (Items)
             {
                 foreach (var pair in Items)
                 {
-                    foreach (var info in placesInfos)
+                    foreach (var info in languageProperties)
                     {
                         var name = info.Name;
                         if ((string)info.GetValue(pair.Value) != null && !string.IsNullOrEmpty((string)info.GetValue(pair.Value)))
@@ -169,12 +169,12 @@ namespace TordaNex.Utilities.Localization
             get
             {
                 var partCounts = new Dictionary<string, int>();
-                var placesInfos = FileBasedLocalizerElement.GetLanguageProperties();
+                var languageProperties = FileBasedLocalizerElement.GetLanguageProperties();
                 lock (Items)
                 {
                     foreach (var pair in (Items))
                     {
-                        foreach (var info in placesInfos)
+                        foreach (var info in languageProperties)
                         {
                             var name = info.Name;
                             if ((name.EndsWith("_ref", StringComparison.OrdinalIgnoreCase)
@@ -240,10 +240,10 @@ namespace TordaNex.Utilities.Localization
             if (string.IsNullOrEmpty(key))
                 throw new ArgumentNullException("key");
 
-            var en = new FileBasedLocalizerElement { Reference = defaultValue, Default = defaultValue, Key = key };
-            if (!AddItem(en))
+            var element = new FileBasedLocalizerElement { Reference = defaultValue, Default = defaultValue, Key = key };
+            if (!AddItem(element))
                 return null;
-            return en;
+            return element;
         }
 
         /// <summary>
@@ -430,7 +430,7 @@ namespace TordaNex.Utilities.Localization
             table.FontSize = 11;
 
             var languageCount = 0;
-            foreach (var culutre in cultures)
+            foreach (var culture in cultures)
             {
                 var col = new System.Windows.Documents.TableColumn() { Width = new System.Windows.GridLength(300, System.Windows.GridUnitType.Pixel) };
                 table.Columns.Add(col);
@@ -706,7 +706,7 @@ namespace TordaNex.Utilities.Localization
                     return;
                 var headCells = excelRows[0].ChildNodes.OfType<XmlNode>().Where(n => n.Name == "Cell").ToArray();
                 int keyIndex = -1;
-                int identicalIndex = -1;
+                int englishIndex = -1;
                 int langIndex = -1;
                 for (int i = 0; i < headCells.Length; i++)
                 {
@@ -714,11 +714,11 @@ namespace TordaNex.Utilities.Localization
                     if (string.Equals(data, name, StringComparison.OrdinalIgnoreCase))
                         langIndex = i;
                     else if (string.Equals(data, "English", StringComparison.OrdinalIgnoreCase))
-                        identicalIndex = i;
+                        englishIndex = i;
                     else if (string.Equals(data, "Key", StringComparison.OrdinalIgnoreCase))
                         keyIndex = i;
                 }
-                if (langIndex == -1 || keyIndex == -1 || identicalIndex == -1)
+                if (langIndex == -1 || keyIndex == -1 || englishIndex == -1)
                     return;
                 // Row 0 holds the headers and is skipped. A row too short to reach the language
                 // column is skipped. Rows are not checked against the key or English columns, so a
@@ -730,12 +730,12 @@ namespace TordaNex.Utilities.Localization
                         continue;
                     var key = ReadExcelCellData(headCells[keyIndex]);
                     var content = ReadExcelCellData(headCells[langIndex]);
-                    var identicalContent = ReadExcelCellData(headCells[identicalIndex]);
+                    var englishContent = ReadExcelCellData(headCells[englishIndex]);
                     FileBasedLocalizerElement element;
                     if (!string.IsNullOrEmpty(content) && !string.IsNullOrEmpty(key) && Items.TryGetValue(key, out element))
                     {
                         element.SetValue(ci.TwoLetterISOLanguageName, content);
-                        element.SetValue(ci.TwoLetterISOLanguageName + "_ref", identicalContent);
+                        element.SetValue(ci.TwoLetterISOLanguageName + "_ref", englishContent);
                     }
                 }
             }

@@ -353,17 +353,12 @@ namespace TordaNex.Utilities.Localization
                 {
                     case "description":
                     case "localizationhint":
-                        // oldValue is assigned but never read; the change notification comes from
-                        // the property setter itself.
-                        string oldValue = LocalizationHint;
                         LocalizationHint = value;
                         return;
                     case "position":
-                        oldValue = Position;
                         Position = value;
                         return;
                     case "code":
-                        oldValue = Code;
                         Code = value;
                         return;
                     default:
@@ -589,18 +584,18 @@ namespace TordaNex.Utilities.Localization
         /// Maps with the zh-TW locale identifier. Both conversions go through the native Windows
         /// string mapping, so results depend on the operating system's tables.
         /// </summary>
-        private static bool TryConvertToSimplifiedChinese(string tradionalChineseText, out string simplifiedChineseText)
+        private static bool TryConvertToSimplifiedChinese(string traditionalChineseText, out string simplifiedChineseText)
         {
-            return TryMapString(TraditionalChineseCulture, NativeMethods.DwMapFlags.LCMAP_SIMPLIFIED_CHINESE, tradionalChineseText, out simplifiedChineseText);
+            return TryMapString(TraditionalChineseCulture, NativeMethods.DwMapFlags.LCMAP_SIMPLIFIED_CHINESE, traditionalChineseText, out simplifiedChineseText);
         }
 
         /// <summary>
         /// Maps with the zh-CN locale identifier.
         /// </summary>
-        private static bool TryConvertToTraditionalChinese(string simplifiedChineseText, out string tradionalChineseText)
+        private static bool TryConvertToTraditionalChinese(string simplifiedChineseText, out string traditionalChineseText)
         {
             return TryMapString(SimplifiedChineseCulture, NativeMethods.DwMapFlags.LCMAP_TRADITIONAL_CHINESE, simplifiedChineseText,
-                                out tradionalChineseText);
+                                out traditionalChineseText);
         }
 
         private static bool TryMapString(CultureInfo ci, NativeMethods.DwMapFlags mapFlags, string source, out string result)
@@ -771,11 +766,11 @@ namespace TordaNex.Utilities.Localization
                     {
                         case "zh-CHS":
                             // Try to translate from traditional to simplified chinese:
-                            var tradionalChinese = GetValue("zh-CHT", false); // Dont create an infinite loop
-                            if (IsValidTranslation(tradionalChinese)) 
+                            var traditionalChinese = GetValue("zh-CHT", false); // Dont create an infinite loop
+                            if (IsValidTranslation(traditionalChinese)) 
                             {
                                 string simplifiedChineseText;
-                                if (TryConvertToSimplifiedChinese(tradionalChinese, out simplifiedChineseText))
+                                if (TryConvertToSimplifiedChinese(traditionalChinese, out simplifiedChineseText))
                                 {
                                     return simplifiedChineseText;
                                 }
@@ -786,10 +781,10 @@ namespace TordaNex.Utilities.Localization
                             var simplifiedChinese = GetValue("zh-CHS", false); // Dont create an infinite loop
                             if (IsValidTranslation(simplifiedChinese))
                             {
-                                string tradionalChineseText;
-                                if (TryConvertToTraditionalChinese(simplifiedChinese, out tradionalChineseText))
+                                string traditionalChineseText;
+                                if (TryConvertToTraditionalChinese(simplifiedChinese, out traditionalChineseText))
                                 {
-                                    return tradionalChineseText;
+                                    return traditionalChineseText;
                                 }
                             }
                             break;
@@ -2167,12 +2162,12 @@ namespace TordaNex.Utilities.Localization
         /// </summary>
         private void UpdateChineseValues()
         {
-            string tradionalChinese, simplifiedChinese;
-            tradionalChinese = ZH_CHT;
+            string traditionalChinese, simplifiedChinese;
+            traditionalChinese = ZH_CHT;
             simplifiedChinese = ZH_CHS;
-            if (IsValidTranslation(tradionalChinese) && !IsValidTranslation(simplifiedChinese)) // Simplified chinese empty, traditional filled => try to convert
+            if (IsValidTranslation(traditionalChinese) && !IsValidTranslation(simplifiedChinese)) // Simplified chinese empty, traditional filled => try to convert
             {
-                if (TryConvertToSimplifiedChinese(tradionalChinese, out simplifiedChinese))
+                if (TryConvertToSimplifiedChinese(traditionalChinese, out simplifiedChinese))
                 {
                     // Assigning through the property goes through SetValue, which raises change
                     // events. Outside initialization, it also stamps the reference with English
@@ -2183,11 +2178,11 @@ namespace TordaNex.Utilities.Localization
                     ZH_CHS_ref = ZH_CHT_ref;
                 }
             }
-            else if (!IsValidTranslation(tradionalChinese) && IsValidTranslation(simplifiedChinese))
+            else if (!IsValidTranslation(traditionalChinese) && IsValidTranslation(simplifiedChinese))
             {
-                if (TryConvertToTraditionalChinese(simplifiedChinese, out tradionalChinese))
+                if (TryConvertToTraditionalChinese(simplifiedChinese, out traditionalChinese))
                 {
-                    ZH_CHT = tradionalChinese;
+                    ZH_CHT = traditionalChinese;
                     ZH_CHT_ref = ZH_CHS_ref;
                 }
             }

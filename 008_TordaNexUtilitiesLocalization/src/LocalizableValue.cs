@@ -22,7 +22,7 @@ namespace TordaNex.Utilities.Localization
             get
             {
                 // Built on first use and then shared by every instance.
-                if((s_resources == null))
+                if(s_resources == null)
                 {
                     s_resources = new ResourceDictionary();
                     s_resources.MergedDictionaries.Add(new ResourceDictionary { Source = XUri.MakePackUri("Resources.xaml", typeof(LocalizableValue)) });
@@ -223,14 +223,14 @@ namespace TordaNex.Utilities.Localization
         {
             // One-way from this value, so the control follows language changes and never writes
             // back.
-            var reg = new System.Windows.Data.Binding("Text")
+            var binding = new System.Windows.Data.Binding("Text")
             {
                 Source = this,
                 Mode = BindingMode.OneWay,
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
             };
-            if(!string.IsNullOrEmpty(format)) reg.StringFormat = format;
-            o.SetBinding(p, reg);
+            if(!string.IsNullOrEmpty(format)) binding.StringFormat = format;
+            o.SetBinding(p, binding);
         }
 
         public static string FirstCharacterUpper(string s)

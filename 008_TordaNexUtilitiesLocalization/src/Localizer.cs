@@ -117,21 +117,21 @@ namespace TordaNex.Utilities.Localization
 
         protected virtual string SetLanguage(string culture)
         {
-            CultureInfo sCulture;
-            CultureInfo nCulture;
-            Localizer.GetNeutralAndSpecificCultureFromName(culture, out sCulture, out nCulture);
+            CultureInfo specificCulture;
+            CultureInfo neutralCulture;
+            Localizer.GetNeutralAndSpecificCultureFromName(culture, out specificCulture, out neutralCulture);
             
             // Both the cached thread and the thread defaults are set, so threads created later
             // also start in the new culture.
-            Localizer.CurrentThread.CurrentUICulture = sCulture;
-            Localizer.CurrentThread.CurrentCulture = sCulture;
-            CultureInfo.DefaultThreadCurrentCulture = sCulture;
-            CultureInfo.DefaultThreadCurrentUICulture = sCulture;
-            this.Culture = sCulture;
+            Localizer.CurrentThread.CurrentUICulture = specificCulture;
+            Localizer.CurrentThread.CurrentCulture = specificCulture;
+            CultureInfo.DefaultThreadCurrentCulture = specificCulture;
+            CultureInfo.DefaultThreadCurrentUICulture = specificCulture;
+            this.Culture = specificCulture;
 
             // Returns the neutral name, e.g. "de" for "de-DE"; null suppresses the LanguageChanged
             // notification.
-            return nCulture == null ? null : nCulture.Name;
+            return neutralCulture == null ? null : neutralCulture.Name;
         }
 
         private static void GetNeutralAndSpecificCultureFromName(string culture, out CultureInfo specificCulture, out CultureInfo neutralCulture)
@@ -151,13 +151,13 @@ namespace TordaNex.Utilities.Localization
                 else
                 specificCulture = CultureInfo.CreateSpecificCulture(culture);
             }
-            catch (ArgumentNullException nullEx)
+            catch (ArgumentNullException)
             {
                 // Null or unknown names fall back to English rather than failing the language
                 // switch.
                 specificCulture = CultureInfo.CreateSpecificCulture("en");
             }
-            catch (ArgumentException argEx)
+            catch (ArgumentException)
             {
                 specificCulture = CultureInfo.CreateSpecificCulture("en");
             }
@@ -195,10 +195,10 @@ namespace TordaNex.Utilities.Localization
             if (string.IsNullOrEmpty(value))
                 value = "en";
 
-            CultureInfo spec;
-            CultureInfo ntrl;
-            Localizer.GetNeutralAndSpecificCultureFromName(value, out spec, out ntrl);
-            return spec;
+            CultureInfo specificCulture;
+            CultureInfo neutralCulture;
+            Localizer.GetNeutralAndSpecificCultureFromName(value, out specificCulture, out neutralCulture);
+            return specificCulture;
         }
 
         protected void OnLanguageChanged(string value)
@@ -391,19 +391,18 @@ namespace TordaNex.Utilities.Localization
             var dp = pair.Property as DependencyProperty;
             if (dp != null)
             {
-                var target2 = (DependencyObject)element;
-                DependencyProperty dp2 = dp;
+                var target = (DependencyObject)element;
                 var frameworkElement = element as FrameworkElement;
                 // Setting values on a FrameworkElement is queued on its dispatcher, so the new
                 // text appears only after this returns; the returned label is just the property
                 // name.
                 if (frameworkElement != null)
                     frameworkElement.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal,
-                        (Delegate)new Action(() => target2.SetValue(dp2,
+                        new Action(() => target.SetValue(dp,
                             Current.LocalizeString(pair.Key, pair.DefaultValue))));
                 else
-                    target2.SetValue(dp2, Current.LocalizeString(pair.Key, pair.DefaultValue));
-                label = dp2.Name;
+                    target.SetValue(dp, Current.LocalizeString(pair.Key, pair.DefaultValue));
+                label = dp.Name;
             }
             else
             {
@@ -411,7 +410,7 @@ namespace TordaNex.Utilities.Localization
                 var frameworkElement = element as FrameworkElement;
                 if (frameworkElement != null)
                     frameworkElement.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal,
-                        (Delegate)new Action(() => prop.SetValue(element,
+                        new Action(() => prop.SetValue(element,
                             Current.LocalizeString(pair.Key, pair.DefaultValue), null)));
                 else
                 {
@@ -603,28 +602,28 @@ namespace TordaNex.Utilities.Localization
             {
                 property = string.Empty;
             }
-            var sb = GetElementName(element, true);
+            var elementName = GetElementName(element, true);
             string position;
-            if (!string.IsNullOrEmpty(property) && !string.IsNullOrEmpty(sb))
+            if (!string.IsNullOrEmpty(property) && !string.IsNullOrEmpty(elementName))
             {
-                position = string.Format("{0}{1}{2}", sb, "->", property);
+                position = string.Format("{0}{1}{2}", elementName, "->", property);
             }
             else
             {
-                position = string.Format("{0}{1}", sb, property);
+                position = string.Format("{0}{1}", elementName, property);
             }
             var lastelement = element;
             element = element.Parent as FrameworkElement;
             while (element != null)
             {
-                sb = GetElementName(element, false);
-                if (!string.IsNullOrEmpty(sb) && !string.IsNullOrEmpty(position))
+                elementName = GetElementName(element, false);
+                if (!string.IsNullOrEmpty(elementName) && !string.IsNullOrEmpty(position))
                 {
-                    position = string.Format("{0}{1}{2}", sb, "->", position);
+                    position = string.Format("{0}{1}{2}", elementName, "->", position);
                 }
                 else
                 {
-                    position = string.Format("{0}{1}", sb, position);
+                    position = string.Format("{0}{1}", elementName, position);
                 }
                 lastelement = element;
                 element = element.Parent as FrameworkElement;
@@ -640,14 +639,14 @@ namespace TordaNex.Utilities.Localization
                     {
                         if (!Equals(Application.Current.MainWindow, window))
                         {
-                            sb = GetElementName(window, false);
-                            if (!string.IsNullOrEmpty(sb) && !string.IsNullOrEmpty(position))
+                            elementName = GetElementName(window, false);
+                            if (!string.IsNullOrEmpty(elementName) && !string.IsNullOrEmpty(position))
                             {
-                                position = string.Format("{0}{1}{2}", sb, "->", position);
+                                position = string.Format("{0}{1}{2}", elementName, "->", position);
                             }
                             else
                             {
-                                position = string.Format("{0}{1}", sb, position);
+                                position = string.Format("{0}{1}", elementName, position);
                             }
                         }
                     }
