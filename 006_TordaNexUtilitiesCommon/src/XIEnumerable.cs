@@ -43,10 +43,10 @@ namespace TordaNex.Utilities.Common.Collections
       }
       finally
       {
-        var enumerator2 = enumerator as IDisposable;
-        if (enumerator2 != null)
+        var disposable = enumerator as IDisposable;
+        if (disposable != null)
         {
-          enumerator2.Dispose();
+          disposable.Dispose();
         }
       }
     }

@@ -356,12 +356,12 @@ namespace TordaNex.Utilities.Common.Math
         /// <summary>
         /// Normalizes a radiant angle.
         /// </summary>
-        /// <param name="degree">The radiant angle.</param>
+        /// <param name="radiant">The radiant angle.</param>
         /// <returns>The normalized angle.</returns>
-        public static double NormalizeAngleRad(this double degree)
+        public static double NormalizeAngleRad(this double radiant)
         {
             // Same rule with 2·PI, so -PI/2 becomes 3·PI/2.
-            return SignSafeMod(degree, 2 * System.Math.PI);
+            return SignSafeMod(radiant, 2 * System.Math.PI);
         }
 
         #endregion

@@ -212,41 +212,41 @@ namespace TordaNex.Utilities.Common.Collections
         return;
       }
       CheckReentrancy();
-      var arrange = range.ToArray();
-      var thisAry = this.ToArray();
+      var newItems = range.ToArray();
+      var oldItems = this.ToArray();
 
-      var oldLn = thisAry.Length;
-      var newLn = arrange.Length;
-      var lngth = Math.Min(newLn, oldLn);
+      var oldLength = oldItems.Length;
+      var newLength = newItems.Length;
+      var commonLength = Math.Min(newLength, oldLength);
       // Overlapping positions are replaced in place, then the surplus old tail is removed and the
       // extra new items appended, so for example 5 old and 3 new items give 3 replacements and 2
       // removals.
-      for (var i = 0; i < lngth; i++)
+      for (var i = 0; i < commonLength; i++)
       {
-        OnUnregisterItem(thisAry[i]);
+        OnUnregisterItem(oldItems[i]);
 
-        base.SetItem(i, arrange[i]);
+        base.SetItem(i, newItems[i]);
 
-        OnRegisterItem(arrange[i]);
+        OnRegisterItem(newItems[i]);
       }
 
       // Removal runs from the end so the indexes still to be removed do not shift.
-      for (var i = oldLn - 1; i >= lngth; i--)
+      for (var i = oldLength - 1; i >= commonLength; i--)
       {
         base.RemoveItem(i);
 
-        OnUnregisterItem(thisAry[i]);
+        OnUnregisterItem(oldItems[i]);
       }
 
-      for (var i = lngth; i < newLn; i++)
+      for (var i = commonLength; i < newLength; i++)
       {
-        base.InsertItem(i, arrange[i]);
+        base.InsertItem(i, newItems[i]);
 
-        OnRegisterItem(arrange[i]);
+        OnRegisterItem(newItems[i]);
       }
 
       // Count only changes when the lengths differ, so Count is notified only then.
-      if (oldLn == newLn) //dann ist lngth==operativ gültige Endlänge
+      if (oldLength == newLength) //dann ist commonLength==operativ gültige Endlänge
       {
         OnPropertyChanged(IndexerName);
       }
