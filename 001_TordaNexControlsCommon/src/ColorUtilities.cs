@@ -494,9 +494,9 @@ namespace TordaNex.Controls.Common
         {
             // Atan2 handles all four quadrants; negative angles are shifted into [0, 360), so a 0,
             // b -10 gives -90, then H 270 with C 10.
-            double var_H = Math.Atan2(b, a);
+            double hRadians = Math.Atan2(b, a);
 
-            var hDegrees = var_H * 180.0 / Math.PI;
+            var hDegrees = hRadians * 180.0 / Math.PI;
 
             if (hDegrees < 0)
                 hDegrees = 360 + hDegrees;

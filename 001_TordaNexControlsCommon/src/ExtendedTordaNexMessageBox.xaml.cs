@@ -582,24 +582,24 @@ namespace TordaNex.Controls.Common
             MessageBoxResult? result = null,
             object more = null)
         {
-            MessageBoxImage eymb;
+            MessageBoxImage boxImage;
             switch (image)
             {
                 case System.Windows.MessageBoxImage.None:
-                    eymb = MessageBoxImage.Empty;
+                    boxImage = MessageBoxImage.Empty;
                     break;
                 case System.Windows.MessageBoxImage.Hand:
-                    eymb = MessageBoxImage.Error;
+                    boxImage = MessageBoxImage.Error;
                     break;
                 case System.Windows.MessageBoxImage.Question:
-                    eymb = MessageBoxImage.Question;
+                    boxImage = MessageBoxImage.Question;
                     break;
                 case System.Windows.MessageBoxImage.Exclamation:
-                    eymb = MessageBoxImage.Warning;
+                    boxImage = MessageBoxImage.Warning;
                     break;
                 case System.Windows.MessageBoxImage.Asterisk:
                     // The standard information icon (Asterisk) is shown with the Success icon.
-                    eymb = MessageBoxImage.Success;
+                    boxImage = MessageBoxImage.Success;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(image), image, null);
@@ -638,7 +638,7 @@ namespace TordaNex.Controls.Common
 
             // The owner is passed on only when the caller is on that owner's thread; otherwise the
             // box is centred on the screen.
-            int nind = Show(title, message, more, captions, defaultIndex, cancelIndex, eymb, owner?.CheckAccess() == true ? owner : null);
+            int chosenIndex = Show(title, message, more, captions, defaultIndex, cancelIndex, boxImage, owner?.CheckAccess() == true ? owner : null);
 
             switch (button)
             {
@@ -647,9 +647,9 @@ namespace TordaNex.Controls.Common
                     // close command.
                     return MessageBoxResult.OK;
                 case MessageBoxButton.OKCancel:
-                    return nind == 0 ? MessageBoxResult.OK : MessageBoxResult.Cancel;
+                    return chosenIndex == 0 ? MessageBoxResult.OK : MessageBoxResult.Cancel;
                 case MessageBoxButton.YesNoCancel:
-                    switch (nind)
+                    switch (chosenIndex)
                     {
                         case 0:
                             return MessageBoxResult.Yes;
@@ -661,7 +661,7 @@ namespace TordaNex.Controls.Common
                             return MessageBoxResult.Cancel;
                     }
                 case MessageBoxButton.YesNo:
-                    return nind == 0 ? MessageBoxResult.Yes : MessageBoxResult.No;
+                    return chosenIndex == 0 ? MessageBoxResult.Yes : MessageBoxResult.No;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(button), button, null);
             }

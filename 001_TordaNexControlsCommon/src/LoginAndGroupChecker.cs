@@ -20,10 +20,10 @@ namespace TordaNex.Controls.Common
 
         public LoginAndGroupCheckResult Check()
         {
-            LoginAndGroupCheckControl f = new LoginAndGroupCheckControl(GroupName, m_useSubDomainWorkaround);
+            LoginAndGroupCheckControl control = new LoginAndGroupCheckControl(GroupName, m_useSubDomainWorkaround);
             // Blocks until the window closes, so the view model state read next is final.
-            f.ShowDialog();
-            return new LoginAndGroupCheckResult(f.CurrentViewModel.UserIsVerifiedAndInGroup, f.CurrentViewModel.CurrentUser, GroupName, f.CurrentViewModel.Comment);
+            control.ShowDialog();
+            return new LoginAndGroupCheckResult(control.CurrentViewModel.UserIsVerifiedAndInGroup, control.CurrentViewModel.CurrentUser, GroupName, control.CurrentViewModel.Comment);
         }
     }
 }

@@ -233,14 +233,14 @@ namespace TordaNex.Controls.Common
             {
                 // The Centered handle is a box one tenth the size of the doubly inflated rect,
                 // centered on anchor and not rotated.
-                Rect our = new Rect();
-                our.Width = inflated.Width * 0.1;
-                our.Height = inflated.Height * 0.1;
+                Rect centerHandle = new Rect();
+                centerHandle.Width = inflated.Width * 0.1;
+                centerHandle.Height = inflated.Height * 0.1;
 
-                our.X = anchor.X - our.Width / 2;
-                our.Y = anchor.Y - our.Height / 2;
+                centerHandle.X = anchor.X - centerHandle.Width / 2;
+                centerHandle.Y = anchor.Y - centerHandle.Height / 2;
 
-                this.PART_centerCentered.Path.Data = new RectangleGeometry(our);
+                this.PART_centerCentered.Path.Data = new RectangleGeometry(centerHandle);
                 this.Children.Add(this.PART_centerCentered);
             }
             else

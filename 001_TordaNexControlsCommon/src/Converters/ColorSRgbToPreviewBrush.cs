@@ -23,11 +23,10 @@ namespace TordaNex.Controls.Common.Converters
                 oa = 1.0;
             }
 
-            var ret = new SolidColorBrush(Color.FromRgb((byte)or, (byte)og, (byte)ob))
+            return new SolidColorBrush(Color.FromRgb((byte)or, (byte)og, (byte)ob))
             {
                 Opacity = oa
             };
-            return ret;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)

@@ -21,7 +21,7 @@ namespace TordaNex.Controls.Common.ViewModels
             _useSubDomainWorkaround = useSubDomainWorkaround;
             AcceptCmd = new RelayCommand(DoAcceptCmd, DoCanAcceptCmd);
 
-            _passwordBx = passwordBox;
+            _passwordBox = passwordBox;
 
             UserIsVerifiedAndInGroup = false;
             ApplyButtonText = Strings.Login;
@@ -166,7 +166,7 @@ namespace TordaNex.Controls.Common.ViewModels
 
         private readonly string _groupName;
         private readonly bool _useSubDomainWorkaround;
-        private readonly PasswordBox _passwordBx;
+        private readonly PasswordBox _passwordBox;
 
         private void UpdateUserInformation(WindowsCredentials cred)
         {
@@ -217,7 +217,7 @@ namespace TordaNex.Controls.Common.ViewModels
 
                 UpdateUserInformation(cred);
 
-                UserIsVerifiedAndInGroup = cred.CheckUserAndPassword(_passwordBx.SecurePassword);
+                UserIsVerifiedAndInGroup = cred.CheckUserAndPassword(_passwordBox.SecurePassword);
 
                 if (UserIsVerifiedAndInGroup == false)
                 {
@@ -260,11 +260,9 @@ namespace TordaNex.Controls.Common.ViewModels
 
         public bool DoCanAcceptCmd()
         {
-            bool ret = !string.IsNullOrWhiteSpace(UserCredientialsEntered) &&
-                       !string.IsNullOrWhiteSpace(_passwordBx.Password) &&
-                       !string.IsNullOrWhiteSpace(Comment);
-
-            return ret;
+            return !string.IsNullOrWhiteSpace(UserCredientialsEntered) &&
+                   !string.IsNullOrWhiteSpace(_passwordBox.Password) &&
+                   !string.IsNullOrWhiteSpace(Comment);
         }
 
         public virtual string GetGroupName(string userName)

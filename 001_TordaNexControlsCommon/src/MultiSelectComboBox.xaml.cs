@@ -20,7 +20,7 @@ using System.Windows.Controls;
 namespace TordaNex.Controls.Common
 {
 	/// <summary>
-	/// Interaction logic for MultiSelectCombobox.xaml
+	/// Interaction logic for MultiSelectComboBox.xaml
 	/// </summary>
 	public partial class MultiSelectComboBox : UserControl
 	{
